@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class MonoDemo : MonoBehaviour
+{
+	public FogOfWar fogOfWar;
+}

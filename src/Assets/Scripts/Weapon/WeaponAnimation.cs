@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class WeaponAnimation : AObject {
+
+	#region Virtual
+
+	public virtual void Play(int index = 0) { }
+
+	#endregion
+}

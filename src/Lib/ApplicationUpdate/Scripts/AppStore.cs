@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public enum AppStore
+{
+	AppleStore, GooglePlay, AmazonStore, SamsungStore
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface VisibilityMapObserver
+{
+	void OnVisibilityUpdated(bool value);
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public interface EnemiesObserver
+{
+	Vector3 GetLocation();
+	float GetRange();
+	void OnEnemyDiscovered(Target enemy);
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface MiniMapAlertObserver
+{
+	Vector3 GetAlertLocation(MiniMapAlert alert);
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public interface MiniMapFogDispeller
+{
+	Vector3 GetPosition();
+	float GetRange();
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public interface StoredComponent
+{
+	void Load(string data);
+	string Save();
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public interface UIEventSource
+{
+	void AddListener(UIEventListener listener);
+	void RemoveListener(UIEventListener listener);
+}
