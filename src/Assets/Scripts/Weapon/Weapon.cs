@@ -41,7 +41,7 @@ public class Weapon : AObject {
 
 	public virtual bool CheckTarget(Target target)
 	{
-		return type >= target.type;
+		return (int)type >= (int)target.type;
 	}
 
 	#region MonoBehaviour

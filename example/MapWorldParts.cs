@@ -1,0 +1,122 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityHost;
+
+namespace Example
+{
+	// Small builders the world's prefabs and scene objects are made of: nodes, blank renderers, sounds, icons, curves.
+	public static partial class MapWorld
+	{
+		// A GameObject under the parent (or at the root) at that local position.
+		private static GameObject Node(string name, Transform parent = null, Vector3 localPosition = default(Vector3))
+		{
+			GameObject node = new GameObject(name);
+			if (parent != null) {
+				node.transform.SetParent(parent, false);
+			}
+			node.transform.localPosition = localPosition;
+			return node;
+		}
+
+		// A GameObject with one component, under the parent.
+		private static T Part<T>(string name, Transform parent = null, Vector3 localPosition = default(Vector3)) where T : Component
+		{
+			return Node(name, parent, localPosition).AddComponent<T>();
+		}
+
+		// A blank mesh renderer with a material of its own.
+		private static Renderer Mesh(string name, Transform parent, Vector3 localPosition = default(Vector3))
+		{
+			MeshRenderer renderer = Part<MeshRenderer>(name, parent, localPosition);
+			renderer.material = new Material();
+			return renderer;
+		}
+
+		private static Renderer[] Meshes(Transform parent, params string[] names)
+		{
+			Renderer[] renderers = new Renderer[names.Length];
+			for (int i = 0; i < names.Length; i++) {
+				renderers[i] = Mesh(names[i], parent);
+			}
+			return renderers;
+		}
+
+		private static readonly Dictionary<string, AudioClip> clips = new Dictionary<string, AudioClip>();
+
+		// A silent clip with that name (one per name).
+		private static AudioClip Clip(string name)
+		{
+			AudioClip clip;
+			if (!clips.TryGetValue(name, out clip) || clip == null) {
+				clip = AudioClip.Create(name, 1, 1, 44100, false);
+				clips[name] = clip;
+			}
+			return clip;
+		}
+
+		private static AudioClip[] Clips(params string[] names)
+		{
+			AudioClip[] result = new AudioClip[names.Length];
+			for (int i = 0; i < names.Length; i++) {
+				result[i] = Clip(names[i]);
+			}
+			return result;
+		}
+
+		// An audio source on its own node, not playing by itself.
+		private static AudioSource Sound(string name, Transform parent, AudioClip clip = null, bool loop = false)
+		{
+			AudioSource source = Part<AudioSource>(name, parent);
+			source.playOnAwake = false;
+			source.loop = loop;
+			source.clip = clip;
+			return source;
+		}
+
+		private static AudioSource[] Sounds(Transform parent, int count)
+		{
+			AudioSource[] sources = new AudioSource[count];
+			for (int i = 0; i < count; i++) {
+				sources[i] = Sound("Sound" + i, parent);
+			}
+			return sources;
+		}
+
+		// A blank 1x1 icon.
+		private static Texture2D Icon(string name)
+		{
+			Texture2D texture = new Texture2D(1, 1);
+			texture.name = name;
+			return texture;
+		}
+
+		private static AnimationCurve Linear()
+		{
+			return AnimationCurve.Linear(0f, 0f, 1f, 1f);
+		}
+
+		private static AnimationCurve Constant(float value)
+		{
+			return AnimationCurve.Linear(0f, value, 1f, value);
+		}
+
+		// Up and back down: 0 at the ends, 1 in the middle.
+		private static AnimationCurve Bump()
+		{
+			return new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 1f), new Keyframe(1f, 0f));
+		}
+
+		// An AObject marker on its own node (fire and launch points).
+		private static AObject Point(string name, Transform parent, Vector3 localPosition)
+		{
+			return Part<AObject>(name, parent, localPosition);
+		}
+
+		// Turns the tree into an asset; the component keeps pointing at it.
+		private static T Prefab<T>(T component) where T : Component
+		{
+			Host.MakePrefab(component.gameObject);
+			return component;
+		}
+	}
+}

@@ -1,0 +1,269 @@
+using UnityEngine;
+
+namespace Example
+{
+	// The player's structures (main base, oil tower, storage, warehouse, turrets and their upgrades),
+	// their platforms, trucks, samples and constructions.
+	public static partial class MapWorld
+	{
+		private static MainBase mainBasePrefab;
+		private static OilTower oilTowerPrefab;
+
+		#region Parts
+
+		// The ground a structure stands on: it takes its cells of the building grid and clears the fog around it.
+		private static Platform BuildPlatform(string name, Vector2 size, float fogRange, bool observer)
+		{
+			Platform platform = Part<Platform>(name);
+			platform.gameObject.tag = PLAYER_TAG;
+			platform.size = size;
+			SetDispeller(platform, fogRange, observer);
+			Mesh("Ground", platform.transform);
+			return Prefab(platform);
+		}
+
+		// What follows the finger while a construction is dragged from the action bar.
+		private static StructureSample BuildSample(string name, Vector2 size)
+		{
+			StructureSample sample = Part<StructureSample>(name);
+			sample.renderers = Meshes(sample.transform, "Model", "Area");
+			sample.size = size;
+			sample.enableColor = Color.green;
+			sample.disableColor = Color.red;
+			return Prefab(sample);
+		}
+
+		private static T NewStructure<T>(string name, string title, int price, float health, float bound, float interactiveRadius,
+			Platform platform, int attackPriority) where T : Structure
+		{
+			T structure = Part<T>(name);
+			structure.gameObject.tag = PLAYER_TAG;
+			structure.title = title;
+			structure.type = Target.Type.Land;
+			structure.baseHealth = health;
+			structure.health = health;
+			structure.obstacle = true;
+			structure.attackPriority = attackPriority;
+			structure.bound = bound;
+			structure.priority = 1;
+			structure.price = price;
+			structure.repairPriceRate = 0.75f;
+			structure.repairSpeedRate = 0.05f;
+			structure.icon = Icon(title);
+			structure.platform = platform;
+			structure.interactiveRadius = interactiveRadius;
+			structure.destroyable = true;
+			structure.statusBarOffset = 2f;
+			structure.explosionEffect = explosionPrefab;
+			Mesh("Model", structure.transform);
+			structures.Add(structure);
+			return structure;
+		}
+
+		private static Truck BuildTruck(string name, Interval pitch, Interval volume)
+		{
+			Truck truck = Part<Truck>(name);
+			truck.gameObject.tag = PLAYER_TAG;
+			truck.type = Target.Type.Land;
+			truck.health = TRUCK_HEALTH;
+			truck.obstacle = false;
+			truck.attackPriority = 0;
+			truck.bound = 1f;
+			truck.disable = true;
+			Transform model = Node("Model", truck.transform).transform;
+			Mesh("Body", model);
+			truck.movement = AddTruckMovement(truck, model);
+			truck.explosionEffect = explosionPrefab;
+			truck.audioSource = Sound("Engine", truck.transform, Clip("TruckEngine"), true);
+			truck.enginePitchRange = pitch;
+			truck.engineVolumeRange = volume;
+			truck.maxContainersCount = OIL_LOADING_PHASES;
+			truck.statusBarOffset = 1.5f;
+			trucks.Add(truck);
+			return Prefab(truck);
+		}
+
+		private static Movement AddTruckMovement(Truck truck, Transform model)
+		{
+			NavMeshAgent agent = truck.gameObject.AddComponent<NavMeshAgent>();
+			agent.speed = TRUCK_SPEED;
+			agent.angularSpeed = 360f;
+			agent.acceleration = 20f;
+			agent.stoppingDistance = 0.25f;
+			Movement movement = truck.gameObject.AddComponent<Movement>();
+			movement.navMeshAgent = agent;
+			movement.speed = TRUCK_SPEED;
+			movement.pitchEffect = Movement.PitchEffect.Land;
+			movement.model = model;
+			movement.maxPitchAngle = 10f;
+			movement.pitchSmoothRatio = 1f;
+			return movement;
+		}
+
+		private static T NewConstruction<T>(string name, Structure structure, Platform platform, StructureSample sample, float buildTime) where T : Construction
+		{
+			T construction = Part<T>(name);
+			construction.gameObject.tag = PLAYER_TAG;
+			construction.title = structure.title;
+			construction.type = Target.Type.Land;
+			construction.baseHealth = CONSTRUCTION_HEALTH;
+			construction.health = CONSTRUCTION_HEALTH;
+			construction.obstacle = true;
+			construction.attackPriority = 1;
+			construction.bound = structure.bound;
+			construction.priority = 1;
+			construction.price = structure.price;
+			construction.refundRate = REFUND_RATE;
+			construction.baseConstructTime = buildTime;
+			construction.icon = structure.icon;
+			construction.platformPrefab = platform;
+			construction.structurePrefab = structure;
+			construction.sample = sample;
+			construction.statusBarOffset = 2f;
+			construction.explosionEffect = explosionPrefab;
+			Mesh("Scaffold", construction.transform);
+			return construction;
+		}
+
+		#endregion
+
+		#region Structures
+
+		private static MainBase BuildMainBase()
+		{
+			Platform platform = BuildPlatform("MainBasePlatform", new Vector2(4f, 4f), 30f, true);
+			MainBase mainBase = NewStructure<MainBase>("MainBase", "Main base", MAIN_BASE_PRICE, MAIN_BASE_HEALTH, 3f, 5f, platform, 1);
+			mainBase.resourcesStorage = true;
+			mainBase.destroyable = false;
+			mainBase.statusBarOffset = 3f;
+			mainBase.basePrice = MAIN_BASE_PRICE;
+			mainBase.buildingAreaByLevel = (float[])BUILDING_AREA_BY_LEVEL.Clone();
+			mainBase.level = 0;
+			mainBase.uploadingTime = UPLOADING_TIME;
+			mainBase.baseUploadingPhases = OIL_LOADING_PHASES;
+			// Upgrading the main base raises its level (MainBase.Upgrade); the upgrade button shows its own price.
+			mainBase.upgrade = mainBase;
+			Flag flag = Part<Flag>("Flag", mainBase.transform, new Vector3(1.5f, 4f, 1.5f));
+			flag.meshRenderer = Mesh("Cloth", flag.transform);
+			flag.points = new Transform[] { Node("Point0", flag.transform).transform, Node("Point1", flag.transform, Vector3.right * 0.5f).transform };
+			return Prefab(mainBase);
+		}
+
+		private static OilTower BuildOilTower()
+		{
+			// The resource point holds the tower's cells, so its platform takes none.
+			Platform platform = BuildPlatform("OilTowerPlatform", Vector2.zero, 15f, false);
+			OilTower tower = NewStructure<OilTower>("OilTower", "Oil tower", OIL_TOWER_PRICE, OIL_TOWER_HEALTH, 2f, 4f, platform, 1);
+			tower.baseIncome = OIL_INCOME;
+			tower.loadingTime = OIL_LOADING_TIME;
+			tower.loadingPhases = OIL_LOADING_PHASES;
+			tower.truckPrefab = BuildTruck("OilTruck", new Interval(0.8f, 1.2f), new Interval(0.3f, 0.6f));
+			tower.truckRespawnCooldown = TRUCK_RESPAWN;
+			return Prefab(tower);
+		}
+
+		private static ResourcesStorage BuildStorage(Platform platform)
+		{
+			ResourcesStorage storage = NewStructure<ResourcesStorage>("Storage", "Storage", STORAGE_PRICE, STORAGE_HEALTH, 2f, 4f, platform, 1);
+			storage.resourcesStorage = true;
+			storage.uploadingTime = UPLOADING_TIME;
+			storage.baseUploadingPhases = OIL_LOADING_PHASES;
+			return Prefab(storage);
+		}
+
+		private static Warehouse BuildWarehouse(Platform platform)
+		{
+			Warehouse warehouse = NewStructure<Warehouse>("Warehouse", "Supply", WAREHOUSE_PRICE, WAREHOUSE_HEALTH, 2f, 4f, platform, 1);
+			warehouse.resourcesStorage = true;
+			warehouse.uploadingTime = UPLOADING_TIME;
+			warehouse.baseUploadingPhases = OIL_LOADING_PHASES;
+			warehouse.truckPrefab = BuildTruck("SupplyTruck", new Interval(0.8f, 1.2f), new Interval(0.3f, 0.6f));
+			warehouse.truckRespawnCooldown = TRUCK_RESPAWN;
+			warehouse.loadTime = 1f;
+			return Prefab(warehouse);
+		}
+
+		private static T NewTurret<T>(string name, string title, int price, float health, float range, float damage, float cooldown, int ammo,
+			Platform platform, Structure upgrade) where T : Turret
+		{
+			T turret = NewStructure<T>(name, title, price, health, 1.5f, 3f, platform, 2);
+			turret.rangeRenderer = Mesh("Range", turret.transform);
+			turret.range = range;
+			turret.damage = damage;
+			turret.cooldown = cooldown;
+			turret.baseAmmo = ammo;
+			turret.maxAmmo = ammo;
+			turret.ammo = ammo;
+			turret.upgrade = upgrade;
+			turret.explosionEffect = wreckPrefab;
+			return turret;
+		}
+
+		private static SimpleTurret BuildCannonTurret(string name, string title, int price, float health, float damage, int barrels,
+			Platform platform, Structure upgrade)
+		{
+			SimpleTurret turret = NewTurret<SimpleTurret>(name, title, price, health, CANNON_RANGE, damage, CANNON_COOLDOWN, CANNON_AMMO, platform, upgrade);
+			turret.weapon = AddCannon(turret.transform, turret.transform, Weapon.Type.Land, barrels, new Vector3(0f, 1f, 0f));
+			return Prefab(turret);
+		}
+
+		private static SimpleTurret BuildRocketTurret(string name, string title, int price, float health, int rockets, Platform platform, Structure upgrade)
+		{
+			SimpleTurret turret = NewTurret<SimpleTurret>(name, title, price, health, ROCKET_RANGE, ROCKET_DAMAGE, ROCKET_COOLDOWN, ROCKET_AMMO, platform, upgrade);
+			turret.weapon = AddRocketLauncher(turret.transform, turret.transform, Weapon.Type.LowAir, rockets, new Vector3(0f, 1f, 0f));
+			return Prefab(turret);
+		}
+
+		private static MultiTurret BuildMissileTurret(Platform platform)
+		{
+			MultiTurret turret = NewTurret<MultiTurret>("MissileTurret", "Missile turret", ROCKET2_PRICE, ROCKET_HEALTH, ROCKET_RANGE * 1.2f,
+				ROCKET_DAMAGE, ROCKET_COOLDOWN * 1.5f, ROCKET_AMMO, platform, null);
+			turret.maxTargetsCount = 3;
+			turret.maxAttackAngle = 30f;
+			turret.weapon = AddMultiRocketLauncher(turret.transform, turret.transform, Weapon.Type.HighAir, 4, new Vector3(0f, 1f, 0f));
+			return Prefab(turret);
+		}
+
+		#endregion
+
+		// The structures and one construction for each buildable one, in the action bar's order.
+		private static void BuildStructures()
+		{
+			mainBasePrefab = BuildMainBase();
+			oilTowerPrefab = BuildOilTower();
+
+			Vector2 turretSize = new Vector2(2f, 2f);
+			Vector2 buildingSize = new Vector2(3f, 3f);
+			Platform turretPlatform = BuildPlatform("TurretPlatform", turretSize, 20f, true);
+			Platform buildingPlatform = BuildPlatform("BuildingPlatform", buildingSize, 15f, false);
+			Platform towerPlatform = oilTowerPrefab.platform;
+
+			SimpleTurret cannon2 = BuildCannonTurret("CannonTurret2", "Double cannon", CANNON2_PRICE, CANNON_HEALTH * 1.5f, CANNON_DAMAGE * 1.5f, 2, turretPlatform, null);
+			SimpleTurret cannon = BuildCannonTurret("CannonTurret", "Cannon", CANNON_PRICE, CANNON_HEALTH, CANNON_DAMAGE, 1, turretPlatform, cannon2);
+			SimpleTurret rocket2 = BuildRocketTurret("RocketTurret2", "Rocket battery", ROCKET2_PRICE, ROCKET_HEALTH * 1.5f, 4, turretPlatform, null);
+			SimpleTurret rocket = BuildRocketTurret("RocketTurret", "Rockets", ROCKET_PRICE, ROCKET_HEALTH, 2, turretPlatform, rocket2);
+			MultiTurret missile = BuildMissileTurret(turretPlatform);
+			ResourcesStorage storage = BuildStorage(buildingPlatform);
+			Warehouse warehouse = BuildWarehouse(buildingPlatform);
+
+			StructureSample turretSample = BuildSample("TurretSample", turretSize);
+			StructureSample buildingSample = BuildSample("BuildingSample", buildingSize);
+			StructureSample towerSample = BuildSample("OilTowerSample", RESOURCES_POINT_SIZE);
+
+			Construction cannonConstruction = NewConstruction<Construction>("CannonConstruction", cannon, turretPlatform, turretSample, TURRET_BUILD_TIME);
+			Construction rocketConstruction = NewConstruction<Construction>("RocketConstruction", rocket, turretPlatform, turretSample, TURRET_BUILD_TIME);
+			Construction missileConstruction = NewConstruction<Construction>("MissileConstruction", missile, turretPlatform, turretSample, TURRET_BUILD_TIME);
+			missileConstruction.visibleOnly = true;
+			OilTowerConstruction towerConstruction = NewConstruction<OilTowerConstruction>("OilTowerConstruction", oilTowerPrefab, towerPlatform, towerSample, STRUCTURE_BUILD_TIME);
+			towerConstruction.resourcePointOnly = true;
+			Construction storageConstruction = NewConstruction<Construction>("StorageConstruction", storage, buildingPlatform, buildingSample, STRUCTURE_BUILD_TIME);
+			Construction warehouseConstruction = NewConstruction<Construction>("WarehouseConstruction", warehouse, buildingPlatform, buildingSample, STRUCTURE_BUILD_TIME);
+			warehouseConstruction.visibleOnly = true;
+
+			constructions = new Construction[] {
+				Prefab(cannonConstruction), Prefab(rocketConstruction), Prefab(missileConstruction),
+				Prefab(towerConstruction), Prefab(storageConstruction), Prefab(warehouseConstruction)
+			};
+		}
+	}
+}

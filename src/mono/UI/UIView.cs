@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class UIView : UIElement
+{
+	public Texture texture;
+	public float alpha = 1.0f;
+}
