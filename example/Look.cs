@@ -5,8 +5,9 @@ using UnityEngine;
 
 namespace Example
 {
-	// What a player would see: the UI shown (screens, labels, buttons, the action bar, status bars),
-	// the player's resources, and the world's structures, constructions, units and barrels.
+	// What a player would see: the UI shown (screens, labels, buttons, the action bar, the minimap and
+	// its alerts, status bars), the player's resources, and the world's structures, constructions, units,
+	// barrels and sandstorms, at their places on the screen (pixels from the bottom left).
 	public static class Look
 	{
 		private const string INDENT = "  ";
@@ -16,13 +17,13 @@ namespace Example
 			StringBuilder text = new StringBuilder();
 			Camera uiCamera = Scenes.FindUiCamera();
 
-			List<string> shown = new List<string>();
+			bool shown = false;
 			foreach (UIScreen screen in All<UIScreen>()) {
-				if (screen.show) {
-					shown.Add(screen.name);
-				}
+				shown |= screen.show;
 			}
-			text.AppendLine("screen: " + (shown.Count > 0 ? string.Join(", ", shown) : "none"));
+			if (!shown) {
+				text.AppendLine("screen none");
+			}
 
 			foreach (UIController controller in All<UIController>()) {
 				foreach (Transform child in controller.transform) {
@@ -68,11 +69,23 @@ namespace Example
 				return;
 			}
 
+			UIProgressBar progressBar = item.GetComponent<UIProgressBar>();
+			if (progressBar != null) {
+				Line(text, depth, string.Format("progress bar at {0}: {1}", ScreenPoint(uiCamera, node.position), Percent(progressBar.progress)));
+				return;
+			}
+
+			MiniMapView miniMapView = item.GetComponent<MiniMapView>();
+			if (miniMapView != null) {
+				Line(text, depth, string.Format(CultureInfo.InvariantCulture, "minimap at {0} size {1}x{2}", ScreenPoint(uiCamera, node.position), miniMapView.size.x, miniMapView.size.y));
+				DescribeAlerts(text, miniMapView, uiCamera, depth + 1);
+			}
+
 			UIStatusBar statusBar = item.GetComponent<UIStatusBar>();
 			if (statusBar != null) {
 				List<string> values = new List<string>();
-				foreach (UIProgressBar progressBar in statusBar.progressBars) {
-					values.Add(Percent(progressBar.progress));
+				foreach (UIProgressBar bar in statusBar.progressBars) {
+					values.Add(Percent(bar.progress));
 				}
 				string owner = statusBar is UIStructureStatusBar ? "structure" : statusBar is UIConstructionStatusBar ? "construction" : statusBar is UITruckStatusBar ? "truck" : "";
 				Line(text, depth, string.Format("{0} status bar at {1}: {2}", owner, ScreenPoint(uiCamera, node.position), string.Join(" ", values)).TrimStart());
@@ -93,6 +106,25 @@ namespace Example
 				}
 				Line(text, depth + 1, string.Format("element {0} at {1}{2}{3}", Captions(element, element.name), ScreenPoint(uiCamera, element.position),
 					element.disable ? " (disabled)" : "", element.selected ? " (selected)" : ""));
+			}
+		}
+
+		// The alerts shown on the minimap's border, where the view shows them (as PlayerController reads a tap on it).
+		private static void DescribeAlerts(StringBuilder text, MiniMapView miniMapView, Camera uiCamera, int depth)
+		{
+			MiniMapAlertSystem alertSystem = MiniMapAlertSystem.Find();
+			PlayerController playerController = Object.FindObjectOfType<PlayerController>();
+			if (alertSystem == null || playerController == null || uiCamera == null) {
+				return;
+			}
+			Vector3 centre = uiCamera.WorldToScreenPoint(miniMapView.position);
+			foreach (MiniMapAlert alert in alertSystem.alerts) {
+				if (alert.gameObject.activeInHierarchy && alert.visible) {
+					Vector3 local = playerController.goTransform.InverseTransformPoint(alert.position);
+					float x = centre.x + local.x / playerController.miniMapSize * miniMapView.size.x / 2f;
+					float y = centre.y + local.z / playerController.miniMapSize * miniMapView.size.y / 2f;
+					Line(text, depth, string.Format("alert at {0},{1}", Mathf.RoundToInt(x), Mathf.RoundToInt(y)));
+				}
 			}
 		}
 
@@ -150,6 +182,9 @@ namespace Example
 			foreach (Barrel barrel in All<Barrel>()) {
 				lines.Add(string.Format("barrel at {0} oil {1}", ScreenPoint(camera, barrel.position), barrel.amount));
 			}
+			foreach (SandStorm storm in All<SandStorm>()) {
+				lines.Add(string.Format("sandstorm at {0}", ScreenPoint(camera, storm.position)));
+			}
 			if (lines.Count > 0) {
 				text.AppendLine("world:");
 				foreach (string line in lines) {
@@ -165,7 +200,8 @@ namespace Example
 
 		private static string Health(Target target)
 		{
-			return string.Format(CultureInfo.InvariantCulture, "{0}/{1}", Mathf.Round(Mathf.Max(0f, target.health - target.injury)), Mathf.Round(target.health));
+			return string.Format(CultureInfo.InvariantCulture, "{0}/{1}{2}", Mathf.Round(Mathf.Max(0f, target.health - target.injury)), Mathf.Round(target.health),
+				target.alive ? "" : " (destroyed)");
 		}
 
 		#endregion

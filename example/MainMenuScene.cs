@@ -24,6 +24,9 @@ namespace Example
 		{
 			UIController controller = UiKit.Controller("UI");
 			Transform root = controller.transform;
+			// The menu hears through the UI camera (the map through its game camera); MainMenu applies the sound setting.
+			controller.uiCamera.gameObject.AddComponent<AudioListener>();
+			UiKit.Part<QualityConfigure>("QualityConfigure", root);
 
 			MainMenu menu = UiKit.AddScreen<MainMenu>("MainMenu", controller, true);
 			menu.rateAppBattleRank = RATE_APP_BATTLE_RANK;

@@ -42,12 +42,6 @@ namespace Example
 			Camera uiCamera = controller.uiCamera;
 			Transform root = controller.transform;
 
-			InformationLayer informationLayer = UiKit.Element<InformationLayer>("InformationLayer", root);
-			informationLayer.statusBars = new List<UIStatusBar>();
-			informationLayer.gameCamera = MapWorld.gameCamera;
-			informationLayer.uiCamera = uiCamera;
-			SetStatusBarPrefabs();
-
 			HUD hud = UiKit.AddScreen<HUD>("HUD", controller, true);
 			hud.deferredMessages = new List<HUD.DeferredMessage>();
 			hud.playerInfoBar = BuildPlayerInfoBar(hud.transform);
@@ -61,6 +55,12 @@ namespace Example
 			hud.gameOverScreen = BuildGameOverScreen(controller);
 			hud.informationScreen = BuildInformationScreen(controller);
 			hud.loadingScreen = UiKit.Loading(controller);
+
+			InformationLayer informationLayer = UiKit.Element<InformationLayer>("InformationLayer", root);
+			informationLayer.statusBars = new List<UIStatusBar>();
+			informationLayer.gameCamera = MapWorld.gameCamera;
+			informationLayer.uiCamera = uiCamera;
+			SetStatusBarPrefabs();
 
 			BuildStructureDialog(root, uiCamera);
 

@@ -38,7 +38,7 @@ namespace Example
 			barrelPrefab.gameObject.tag = PLAYER_TAG;
 			barrelPrefab.bound = 1f;
 			barrelPrefab.priority = 2;
-			barrelPrefab.speed = 4f;
+			barrelPrefab.speed = BARREL_SPEED;
 			Mesh("Model", barrelPrefab.transform);
 			Prefab(barrelPrefab);
 

@@ -11,6 +11,7 @@ namespace Example
 		private static Map map;
 		private static Player player;
 		private static BuildingGrid buildingGrid;
+		private static FogOfWar fogOfWar;
 
 		// The building grid's cells (BuildingGrid's CELL_SIZE).
 		private const float BUILDING_CELL = 0.5f;
@@ -38,6 +39,7 @@ namespace Example
 			BuildWeather();
 			BuildTutorial();
 			BuildObstacles();
+			BuildExtras();
 		}
 
 		#region Sides
@@ -67,8 +69,7 @@ namespace Example
 
 		private static void BuildManagers()
 		{
-			MovementManager movementManager = Part<MovementManager>("MovementManager");
-			movementManager.rangePerID = 10;
+			Part<MovementManager>("MovementManager");
 
 			Part<AirRouteManager>("AirRouteManager");
 
@@ -82,7 +83,7 @@ namespace Example
 
 		private static void BuildFog()
 		{
-			FogOfWar fogOfWar = Part<FogOfWar>("FogOfWar");
+			fogOfWar = Part<FogOfWar>("FogOfWar");
 			// It shows the enemies of the side of its tag.
 			fogOfWar.gameObject.tag = PLAYER_TAG;
 
@@ -91,8 +92,8 @@ namespace Example
 
 			MiniMapController miniMap = Part<MiniMapController>("MiniMapFog");
 			miniMap.fogRenderer = Mesh("Fog", miniMap.transform);
-			miniMap.fogTextureSize = 256;
-			miniMap.fogFadePixels = 2;
+			miniMap.fogTextureSize = MINI_MAP_FOG_PIXELS;
+			miniMap.fogFadePixels = MINI_MAP_FOG_FADE_PIXELS;
 			miniMap.areaSize = WORLD_SIZE;
 		}
 
@@ -296,13 +297,13 @@ namespace Example
 
 			dynamicCamera = Part<DynamicCamera>("DynamicCamera");
 			dynamicCamera.kinetic = true;
-			dynamicCamera.dampingRange = new Interval(5f, 15f);
-			dynamicCamera.minAcceleration = 0.1f;
+			dynamicCamera.dampingRange = new Interval(CAMERA_MIN_DAMPING, CAMERA_MAX_DAMPING);
+			dynamicCamera.minAcceleration = CAMERA_MIN_ACCELERATION;
 			dynamicCamera.gluingCurve = Linear();
-			dynamicCamera.gluingRange = 10f;
-			dynamicCamera.sensitivityRange = new Interval(1f, 3f);
+			dynamicCamera.gluingRange = CAMERA_GLUING_RANGE;
+			dynamicCamera.sensitivityRange = new Interval(CAMERA_MIN_SENSITIVITY, CAMERA_MAX_SENSITIVITY);
 			dynamicCamera.zoomRange = new Interval(CAMERA_MIN_HEIGHT, CAMERA_MAX_HEIGHT);
-			dynamicCamera.zoomSensitivityRate = 0.25f;
+			dynamicCamera.zoomSensitivityRate = CAMERA_ZOOM_SENSITIVITY;
 
 			gameCamera = Part<Camera>("MainCamera", dynamicCamera.transform);
 			gameCamera.gameObject.tag = "MainCamera";
@@ -363,8 +364,8 @@ namespace Example
 			weather.map = map;
 			weather.sandStormPrefab = BuildSandStorm();
 			weather.activeTiles = new List<MapTile>();
-			weather.countUpdateDelay = new Interval(20f, 40f);
-			weather.stormRate = new Interval(0.1f, 0.4f);
+			weather.countUpdateDelay = new Interval(STORM_MIN_UPDATE, STORM_MAX_UPDATE);
+			weather.stormRate = new Interval(STORM_MIN_RATE, STORM_MAX_RATE);
 			weather.storms = new List<SandStorm>();
 		}
 
@@ -373,10 +374,8 @@ namespace Example
 			TutorialManager manager = Part<TutorialManager>("TutorialManager");
 			TutorialPhaseStartedStage started = Part<TutorialPhaseStartedStage>("TutorialTurrets", manager.transform);
 			started.phaseIndex = 0;
-			started.showInformationDelay = 1f;
 			TutorialPhaseCompletedStage completed = Part<TutorialPhaseCompletedStage>("TutorialSupply", manager.transform);
 			completed.phaseIndex = 1;
-			completed.showInformationDelay = 4f;
 			manager.stages = new List<TutorialStage> { started, completed };
 		}
 
@@ -387,10 +386,21 @@ namespace Example
 			for (int i = 0; i < places.Length; i++) {
 				Obstacle rock = Part<Obstacle>("Rock" + i);
 				rock.transform.position = places[i];
-				rock.size = new Vector2(1.5f, 1.5f);
 				rock.navMeshObstacle = rock.gameObject.AddComponent<NavMeshObstacle>();
 				Mesh("Model", rock.transform);
 			}
+		}
+
+		// Parts nothing in the game's flow calls, held by the scene as in the game: the quality settings,
+		// the demo's fog reference and the landscape generator beside the map.
+		private static void BuildExtras()
+		{
+			Part<QualityConfigure>("QualityConfigure");
+			MonoDemo demo = Part<MonoDemo>("MonoDemo");
+			demo.fogOfWar = fogOfWar;
+			LandscapeGenerator landscape = map.gameObject.AddComponent<LandscapeGenerator>();
+			landscape.flat = false;
+			landscape.grainRatio = 8f;
 		}
 
 		#endregion

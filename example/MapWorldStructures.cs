@@ -47,8 +47,8 @@ namespace Example
 			structure.bound = bound;
 			structure.priority = 1;
 			structure.price = price;
-			structure.repairPriceRate = 0.75f;
-			structure.repairSpeedRate = 0.05f;
+			structure.repairPriceRate = REPAIR_PRICE_RATE;
+			structure.repairSpeedRate = REPAIR_SPEED_RATE;
 			structure.icon = Icon(title);
 			structure.platform = platform;
 			structure.interactiveRadius = interactiveRadius;
@@ -68,11 +68,11 @@ namespace Example
 			truck.health = TRUCK_HEALTH;
 			truck.obstacle = false;
 			truck.attackPriority = 0;
-			truck.bound = 1f;
+			truck.bound = TRUCK_BOUND;
 			truck.disable = true;
 			Transform model = Node("Model", truck.transform).transform;
 			Mesh("Body", model);
-			truck.movement = AddTruckMovement(truck, model);
+			truck.movement = AddMovement(truck, TRUCK_SPEED, Movement.PitchEffect.Land, model);
 			truck.explosionEffect = explosionPrefab;
 			truck.audioSource = Sound("Engine", truck.transform, Clip("TruckEngine"), true);
 			truck.enginePitchRange = pitch;
@@ -81,23 +81,6 @@ namespace Example
 			truck.statusBarOffset = 1.5f;
 			trucks.Add(truck);
 			return Prefab(truck);
-		}
-
-		private static Movement AddTruckMovement(Truck truck, Transform model)
-		{
-			NavMeshAgent agent = truck.gameObject.AddComponent<NavMeshAgent>();
-			agent.speed = TRUCK_SPEED;
-			agent.angularSpeed = 360f;
-			agent.acceleration = 20f;
-			agent.stoppingDistance = 0.25f;
-			Movement movement = truck.gameObject.AddComponent<Movement>();
-			movement.navMeshAgent = agent;
-			movement.speed = TRUCK_SPEED;
-			movement.pitchEffect = Movement.PitchEffect.Land;
-			movement.model = model;
-			movement.maxPitchAngle = 10f;
-			movement.pitchSmoothRatio = 1f;
-			return movement;
 		}
 
 		private static T NewConstruction<T>(string name, Structure structure, Platform platform, StructureSample sample, float buildTime) where T : Construction
@@ -131,8 +114,8 @@ namespace Example
 
 		private static MainBase BuildMainBase()
 		{
-			Platform platform = BuildPlatform("MainBasePlatform", new Vector2(4f, 4f), 30f, true);
-			MainBase mainBase = NewStructure<MainBase>("MainBase", "Main base", MAIN_BASE_PRICE, MAIN_BASE_HEALTH, 3f, 5f, platform, 1);
+			Platform platform = BuildPlatform("MainBasePlatform", MAIN_BASE_SIZE, MAIN_BASE_FOG, true);
+			MainBase mainBase = NewStructure<MainBase>("MainBase", "Main base", MAIN_BASE_PRICE, MAIN_BASE_HEALTH, MAIN_BASE_BOUND, MAIN_BASE_RADIUS, platform, 1);
 			mainBase.resourcesStorage = true;
 			mainBase.destroyable = false;
 			mainBase.statusBarOffset = 3f;
@@ -152,8 +135,8 @@ namespace Example
 		private static OilTower BuildOilTower()
 		{
 			// The resource point holds the tower's cells, so its platform takes none.
-			Platform platform = BuildPlatform("OilTowerPlatform", Vector2.zero, 15f, false);
-			OilTower tower = NewStructure<OilTower>("OilTower", "Oil tower", OIL_TOWER_PRICE, OIL_TOWER_HEALTH, 2f, 4f, platform, 1);
+			Platform platform = BuildPlatform("OilTowerPlatform", Vector2.zero, BUILDING_FOG, false);
+			OilTower tower = NewStructure<OilTower>("OilTower", "Oil tower", OIL_TOWER_PRICE, OIL_TOWER_HEALTH, BUILDING_BOUND, BUILDING_RADIUS, platform, 1);
 			tower.baseIncome = OIL_INCOME;
 			tower.loadingTime = OIL_LOADING_TIME;
 			tower.loadingPhases = OIL_LOADING_PHASES;
@@ -164,7 +147,7 @@ namespace Example
 
 		private static ResourcesStorage BuildStorage(Platform platform)
 		{
-			ResourcesStorage storage = NewStructure<ResourcesStorage>("Storage", "Storage", STORAGE_PRICE, STORAGE_HEALTH, 2f, 4f, platform, 1);
+			ResourcesStorage storage = NewStructure<ResourcesStorage>("Storage", "Storage", STORAGE_PRICE, STORAGE_HEALTH, BUILDING_BOUND, BUILDING_RADIUS, platform, 1);
 			storage.resourcesStorage = true;
 			storage.uploadingTime = UPLOADING_TIME;
 			storage.baseUploadingPhases = OIL_LOADING_PHASES;
@@ -173,20 +156,20 @@ namespace Example
 
 		private static Warehouse BuildWarehouse(Platform platform)
 		{
-			Warehouse warehouse = NewStructure<Warehouse>("Warehouse", "Supply", WAREHOUSE_PRICE, WAREHOUSE_HEALTH, 2f, 4f, platform, 1);
+			Warehouse warehouse = NewStructure<Warehouse>("Warehouse", "Supply", WAREHOUSE_PRICE, WAREHOUSE_HEALTH, BUILDING_BOUND, BUILDING_RADIUS, platform, 1);
 			warehouse.resourcesStorage = true;
 			warehouse.uploadingTime = UPLOADING_TIME;
 			warehouse.baseUploadingPhases = OIL_LOADING_PHASES;
 			warehouse.truckPrefab = BuildTruck("SupplyTruck", new Interval(0.8f, 1.2f), new Interval(0.3f, 0.6f));
 			warehouse.truckRespawnCooldown = TRUCK_RESPAWN;
-			warehouse.loadTime = 1f;
+			warehouse.loadTime = WAREHOUSE_LOAD_TIME;
 			return Prefab(warehouse);
 		}
 
 		private static T NewTurret<T>(string name, string title, int price, float health, float range, float damage, float cooldown, int ammo,
 			Platform platform, Structure upgrade) where T : Turret
 		{
-			T turret = NewStructure<T>(name, title, price, health, 1.5f, 3f, platform, 2);
+			T turret = NewStructure<T>(name, title, price, health, TURRET_BOUND, TURRET_RADIUS, platform, 2);
 			turret.rangeRenderer = Mesh("Range", turret.transform);
 			turret.range = range;
 			turret.damage = damage;
@@ -216,11 +199,11 @@ namespace Example
 
 		private static MultiTurret BuildMissileTurret(Platform platform)
 		{
-			MultiTurret turret = NewTurret<MultiTurret>("MissileTurret", "Missile turret", ROCKET2_PRICE, ROCKET_HEALTH, ROCKET_RANGE * 1.2f,
-				ROCKET_DAMAGE, ROCKET_COOLDOWN * 1.5f, ROCKET_AMMO, platform, null);
-			turret.maxTargetsCount = 3;
-			turret.maxAttackAngle = 30f;
-			turret.weapon = AddMultiRocketLauncher(turret.transform, turret.transform, Weapon.Type.HighAir, 4, new Vector3(0f, 1f, 0f));
+			MultiTurret turret = NewTurret<MultiTurret>("MissileTurret", "Missile turret", MISSILE_PRICE, MISSILE_HEALTH, MISSILE_RANGE,
+				MISSILE_DAMAGE, MISSILE_COOLDOWN, MISSILE_AMMO, platform, null);
+			turret.maxTargetsCount = MISSILE_TARGETS;
+			turret.maxAttackAngle = MISSILE_ATTACK_ANGLE;
+			turret.weapon = AddMultiRocketLauncher(turret.transform, turret.transform, Weapon.Type.HighAir, MISSILES, new Vector3(0f, 1f, 0f));
 			return Prefab(turret);
 		}
 
@@ -232,22 +215,21 @@ namespace Example
 			mainBasePrefab = BuildMainBase();
 			oilTowerPrefab = BuildOilTower();
 
-			Vector2 turretSize = new Vector2(2f, 2f);
-			Vector2 buildingSize = new Vector2(3f, 3f);
-			Platform turretPlatform = BuildPlatform("TurretPlatform", turretSize, 20f, true);
-			Platform buildingPlatform = BuildPlatform("BuildingPlatform", buildingSize, 15f, false);
+			Platform turretPlatform = BuildPlatform("TurretPlatform", TURRET_SIZE, TURRET_FOG, true);
+			Platform buildingPlatform = BuildPlatform("BuildingPlatform", BUILDING_SIZE, BUILDING_FOG, false);
 			Platform towerPlatform = oilTowerPrefab.platform;
 
-			SimpleTurret cannon2 = BuildCannonTurret("CannonTurret2", "Double cannon", CANNON2_PRICE, CANNON_HEALTH * 1.5f, CANNON_DAMAGE * 1.5f, 2, turretPlatform, null);
+			SimpleTurret cannon2 = BuildCannonTurret("CannonTurret2", "Double cannon", CANNON2_PRICE, CANNON_HEALTH * UPGRADE_RATE, CANNON_DAMAGE * UPGRADE_RATE, 2,
+				turretPlatform, null);
 			SimpleTurret cannon = BuildCannonTurret("CannonTurret", "Cannon", CANNON_PRICE, CANNON_HEALTH, CANNON_DAMAGE, 1, turretPlatform, cannon2);
-			SimpleTurret rocket2 = BuildRocketTurret("RocketTurret2", "Rocket battery", ROCKET2_PRICE, ROCKET_HEALTH * 1.5f, 4, turretPlatform, null);
-			SimpleTurret rocket = BuildRocketTurret("RocketTurret", "Rockets", ROCKET_PRICE, ROCKET_HEALTH, 2, turretPlatform, rocket2);
+			SimpleTurret rocket2 = BuildRocketTurret("RocketTurret2", "Rocket battery", ROCKET2_PRICE, ROCKET_HEALTH * UPGRADE_RATE, ROCKETS2, turretPlatform, null);
+			SimpleTurret rocket = BuildRocketTurret("RocketTurret", "Rockets", ROCKET_PRICE, ROCKET_HEALTH, ROCKETS, turretPlatform, rocket2);
 			MultiTurret missile = BuildMissileTurret(turretPlatform);
 			ResourcesStorage storage = BuildStorage(buildingPlatform);
 			Warehouse warehouse = BuildWarehouse(buildingPlatform);
 
-			StructureSample turretSample = BuildSample("TurretSample", turretSize);
-			StructureSample buildingSample = BuildSample("BuildingSample", buildingSize);
+			StructureSample turretSample = BuildSample("TurretSample", TURRET_SIZE);
+			StructureSample buildingSample = BuildSample("BuildingSample", BUILDING_SIZE);
 			StructureSample towerSample = BuildSample("OilTowerSample", RESOURCES_POINT_SIZE);
 
 			Construction cannonConstruction = NewConstruction<Construction>("CannonConstruction", cannon, turretPlatform, turretSample, TURRET_BUILD_TIME);

@@ -16,31 +16,31 @@ namespace Example
 		private static void BuildMounts()
 		{
 			shellPrefab = Part<Shell>("Shell");
-			shellPrefab.speed = 20f;
+			shellPrefab.speed = SHELL_SPEED;
 			shellPrefab.heightRate = 0.2f;
 			shellPrefab.obstacleBoundOffset = 0.5f;
-			shellPrefab.explosionRange = 3f;
+			shellPrefab.explosionRange = BLAST_RANGE;
 			shellPrefab.soundEffect = explosionSoundPrefab;
 			Mesh("Model", shellPrefab.transform);
 			Prefab(shellPrefab);
 
 			bulletPrefab = Part<Bullet>("Bullet");
-			bulletPrefab.speed = 40f;
+			bulletPrefab.speed = BULLET_SPEED;
 			Prefab(bulletPrefab);
 
 			rocketPrefab = Part<Rocket>("Rocket");
-			rocketPrefab.speed = 15f;
+			rocketPrefab.speed = ROCKET_SPEED;
 			rocketPrefab.startAimRatio = 1f;
 			rocketPrefab.aimSpeed = 5f;
-			rocketPrefab.explosionRange = 3f;
+			rocketPrefab.explosionRange = BLAST_RANGE;
 			rocketPrefab.soundEffect = explosionSoundPrefab;
 			Mesh("Model", rocketPrefab.transform);
 			Prefab(rocketPrefab);
 
 			bombPrefab = Part<Bomb>("Bomb");
-			bombPrefab.gravity = new Vector3(0f, -15f, 0f);
+			bombPrefab.gravity = Vector3.down * BOMB_FALL_SPEED;
 			bombPrefab.rotateSmooth = 2f;
-			bombPrefab.explosionRange = 4f;
+			bombPrefab.explosionRange = BOMB_BLAST_RANGE;
 			bombPrefab.soundEffect = explosionSoundPrefab;
 			Mesh("Model", bombPrefab.transform);
 			Prefab(bombPrefab);
@@ -55,8 +55,8 @@ namespace Example
 		{
 			Cannon cannon = Part<Cannon>("Cannon", parent, localPosition);
 			cannon.type = type;
-			cannon.rotateSpeed = 180f;
-			cannon.attackAngle = 5f;
+			cannon.rotateSpeed = WEAPON_TURN_SPEED;
+			cannon.attackAngle = WEAPON_ATTACK_ANGLE;
 			cannon.platform = platform;
 			cannon.mountPrefab = shellPrefab;
 			cannon.firePoints = new Transform[barrels];
@@ -83,8 +83,8 @@ namespace Example
 		{
 			RocketLauncher launcher = Part<RocketLauncher>("RocketLauncher", parent, localPosition);
 			launcher.type = type;
-			launcher.rotateSpeed = 180f;
-			launcher.attackAngle = 10f;
+			launcher.rotateSpeed = WEAPON_TURN_SPEED;
+			launcher.attackAngle = WEAPON_ATTACK_ANGLE;
 			launcher.platform = platform;
 			launcher.mountPrefab = rocketPrefab;
 			launcher.launchDelay = 0.1f;
@@ -100,8 +100,8 @@ namespace Example
 		{
 			MultiRocketLauncher launcher = Part<MultiRocketLauncher>("MultiRocketLauncher", parent, localPosition);
 			launcher.type = type;
-			launcher.rotateSpeed = 120f;
-			launcher.attackAngle = 15f;
+			launcher.rotateSpeed = WEAPON_TURN_SPEED;
+			launcher.attackAngle = WEAPON_ATTACK_ANGLE;
 			launcher.platform = platform;
 			launcher.mountPrefab = rocketPrefab;
 			launcher.launchDelay = 0.15f;
@@ -128,8 +128,8 @@ namespace Example
 		{
 			Rifle rifle = Part<Rifle>("Rifle", parent, new Vector3(0f, 1.2f, 0.2f));
 			rifle.type = Weapon.Type.Land;
-			rifle.rotateSpeed = 360f;
-			rifle.attackAngle = 10f;
+			rifle.rotateSpeed = WEAPON_TURN_SPEED * 2f;
+			rifle.attackAngle = WEAPON_ATTACK_ANGLE;
 			rifle.platform = platform;
 			rifle.mountPrefab = bulletPrefab;
 			rifle.firePoint = Node("FirePoint", rifle.transform, new Vector3(0f, 0f, 0.6f)).transform;
@@ -145,7 +145,8 @@ namespace Example
 
 		#region Units
 
-		private static Movement AddMovement(Unit unit, float speed, Movement.PitchEffect pitchEffect, Transform model)
+		// A navmesh agent and the Movement that drives it, on the unit's (or truck's) root.
+		private static Movement AddMovement(Target unit, float speed, Movement.PitchEffect pitchEffect, Transform model)
 		{
 			NavMeshAgent agent = unit.gameObject.AddComponent<NavMeshAgent>();
 			agent.speed = speed;
@@ -169,7 +170,8 @@ namespace Example
 			unit.bound = bound;
 			unit.priority = 1;
 			unit.attackPriority = attackPriority;
-			unit.obstacle = false;
+			// Mounts home on air units (obstacles) and hit the ground near land units.
+			unit.obstacle = type != Target.Type.Land;
 			// Taps go to the player's structures and to the ground, not to enemies.
 			unit.disable = true;
 			unit.minHealth = minHealth;
@@ -182,8 +184,9 @@ namespace Example
 		private static Tank BuildTank()
 		{
 			Tank tank = Part<Tank>("Tank");
-			SetUnit(tank, Target.Type.Land, 1.5f, TANK_MIN_HEALTH, TANK_MAX_HEALTH, 2);
+			SetUnit(tank, Target.Type.Land, TANK_BOUND, TANK_MIN_HEALTH, TANK_MAX_HEALTH, 2);
 			Transform model = Node("Model", tank.transform).transform;
+			model.gameObject.AddComponent<UnitView>();
 			Mesh("Hull", model);
 			tank.movement = AddMovement(tank, TANK_SPEED, Movement.PitchEffect.Land, model);
 			tank.center = Vector3.up;
@@ -195,7 +198,7 @@ namespace Example
 			tank.maxAttackRange = MAX_ATTACK_RANGE;
 			tank.minAttackRange = MIN_ATTACK_RANGE;
 			tank.explosionEffect = explosionPrefab;
-			tank.bonusChance = 0.6f;
+			tank.bonusChance = BARREL_CHANCE;
 			tank.bonusReward = BARREL_REWARD;
 			tank.barrelPrefab = barrelPrefab;
 			tank.audioSource = Sound("Engine", tank.transform, Clip("TankEngine"), true);
@@ -207,8 +210,9 @@ namespace Example
 		private static Soldier BuildSoldier()
 		{
 			Soldier soldier = Part<Soldier>("Soldier");
-			SetUnit(soldier, Target.Type.Land, 0.75f, SOLDIER_MIN_HEALTH, SOLDIER_MAX_HEALTH, 1);
+			SetUnit(soldier, Target.Type.Land, SOLDIER_BOUND, SOLDIER_MIN_HEALTH, SOLDIER_MAX_HEALTH, 1);
 			Transform model = Node("Model", soldier.transform).transform;
+			model.gameObject.AddComponent<UnitView>();
 			Mesh("Body", model);
 			soldier.movement = AddMovement(soldier, SOLDIER_SPEED, Movement.PitchEffect.None, model);
 			soldier.center = Vector3.up;
@@ -219,8 +223,8 @@ namespace Example
 			soldier.damage = SOLDIER_DAMAGE;
 			soldier.cooldown = SOLDIER_COOLDOWN;
 			soldier.agroDistance = AGRO_DISTANCE;
-			soldier.maxAttackRange = MAX_ATTACK_RANGE * 0.6f;
-			soldier.minAttackRange = MIN_ATTACK_RANGE * 0.6f;
+			soldier.maxAttackRange = SOLDIER_MAX_ATTACK_RANGE;
+			soldier.minAttackRange = SOLDIER_MIN_ATTACK_RANGE;
 			soldier.shadow = Mesh("Shadow", soldier.transform).transform;
 			soldier.audioSources = Sounds(soldier.transform, 2);
 			soldier.attackClip = Clip("RifleShot");
@@ -232,15 +236,16 @@ namespace Example
 		private static Helicopter BuildHelicopter()
 		{
 			Helicopter helicopter = Part<Helicopter>("Helicopter");
-			SetUnit(helicopter, Target.Type.LowAir, 2f, HELICOPTER_MIN_HEALTH, HELICOPTER_MAX_HEALTH, 2);
+			SetUnit(helicopter, Target.Type.LowAir, HELICOPTER_BOUND, HELICOPTER_MIN_HEALTH, HELICOPTER_MAX_HEALTH, 2);
 			Transform model = Node("Model", helicopter.transform, Vector3.up * HELICOPTER_HEIGHT).transform;
 			helicopter.modelTransform = model;
+			model.gameObject.AddComponent<UnitView>();
 			helicopter.mainEngine = Mesh("MainRotor", model, new Vector3(0f, 0.8f, 0f)).transform;
 			helicopter.tailEngine = Mesh("TailRotor", model, new Vector3(0f, 0.3f, -2f)).transform;
 			Mesh("Body", model);
 			helicopter.movement = AddMovement(helicopter, HELICOPTER_SPEED, Movement.PitchEffect.Air, model);
 			helicopter.center = Vector3.up * HELICOPTER_HEIGHT;
-			helicopter.weapon = AddRocketLauncher(model, helicopter.transform, Weapon.Type.Land, 2, new Vector3(0f, -0.5f, 0.5f));
+			helicopter.weapon = AddRocketLauncher(model, helicopter.transform, Weapon.Type.Land, ROCKETS, new Vector3(0f, -0.5f, 0.5f));
 			helicopter.damage = HELICOPTER_DAMAGE;
 			helicopter.cooldown = HELICOPTER_COOLDOWN;
 			helicopter.agroDistance = AGRO_DISTANCE;
@@ -248,7 +253,7 @@ namespace Example
 			helicopter.minAttackRange = MIN_ATTACK_RANGE;
 			helicopter.explosionEffect = explosionPrefab;
 			helicopter.barrelPrefab = barrelPrefab;
-			helicopter.bonusChance = 0.6f;
+			helicopter.bonusChance = BARREL_CHANCE;
 			helicopter.bonusReward = BARREL_REWARD;
 			helicopter.audioSource = Sound("Engine", helicopter.transform, Clip("HelicopterEngine"), true);
 			helicopter.mainEngineRotateAngle = new Vector3(0f, 1080f, 0f);
@@ -286,8 +291,9 @@ namespace Example
 		private static Bomber BuildBomber(ShotDownAirplane wreck)
 		{
 			Bomber bomber = Part<Bomber>("Bomber");
-			SetUnit(bomber, Target.Type.HighAir, 2.5f, BOMBER_MIN_HEALTH, BOMBER_MAX_HEALTH, 3);
+			SetUnit(bomber, Target.Type.HighAir, BOMBER_BOUND, BOMBER_MIN_HEALTH, BOMBER_MAX_HEALTH, 3);
 			bomber.viewTransform = Node("View", bomber.transform).transform;
+			bomber.viewTransform.gameObject.AddComponent<UnitView>();
 			bomber.shadowTransform = Mesh("Shadow", bomber.transform).transform;
 			bomber.enginesTransforms = new Transform[] {
 				Mesh("Engine0", bomber.viewTransform, new Vector3(-1.5f, 0f, 0.5f)).transform,
@@ -298,7 +304,7 @@ namespace Example
 			bomber.engineRotateAngle = new Vector3(0f, 0f, 1080f);
 			bomber.minShadowSize = 0.7f;
 			bomber.speed = BOMBER_SPEED;
-			bomber.smoothRotation = 1f;
+			bomber.smoothRotation = BOMBER_TURN;
 			bomber.maxPitchAngle = 30f;
 			bomber.pitchSmooth = 1f;
 			bomber.shotDownAirplane = wreck;
@@ -307,8 +313,8 @@ namespace Example
 				Node("BombPoint0", bomber.viewTransform, new Vector3(-0.5f, -0.5f, 0f)).transform,
 				Node("BombPoint1", bomber.viewTransform, new Vector3(0.5f, -0.5f, 0f)).transform
 			};
-			bomber.bombingCooldown = 0.5f;
-			bomber.bombingLineDistance = new Interval(20f, 30f);
+			bomber.bombingCooldown = BOMBING_COOLDOWN;
+			bomber.bombingLineDistance = new Interval(BOMBING_MIN_LINE, BOMBING_MAX_LINE);
 			bomber.damage = BOMBER_DAMAGE;
 			return Prefab(bomber);
 		}

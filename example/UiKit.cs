@@ -18,6 +18,11 @@ namespace Example
 		public const int PANEL_DEPTH = 10;
 		public const int BUTTON_DEPTH = 20;
 
+		// The layout is made for 1136x640: half its height is the UI camera's size.
+		public const int MIN_UI_HALF_HEIGHT = 320;
+		public const int MAX_UI_HALF_HEIGHT = 384;
+		public const int MAX_UI_WIDTH = 1136;
+
 		public static readonly Vector2 BUTTON_SIZE = new Vector2(320f, 64f);
 		public static readonly Vector2 SMALL_BUTTON_SIZE = new Vector2(160f, 56f);
 
@@ -60,6 +65,12 @@ namespace Example
 			camera.farClipPlane = UI_CAMERA_DISTANCE * 2f;
 			camera.depth = 1f;
 			controller.uiCamera = camera;
+			// Fits the UI camera to the screen's height (within the sizes the layout allows).
+			PlatformUIConfigure configure = camera.gameObject.AddComponent<PlatformUIConfigure>();
+			configure.cameras = new Camera[] { camera };
+			configure.minHeight = MIN_UI_HALF_HEIGHT;
+			configure.maxHeight = MAX_UI_HALF_HEIGHT;
+			configure.maxWidth = MAX_UI_WIDTH;
 			return controller;
 		}
 
