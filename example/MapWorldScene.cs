@@ -143,11 +143,9 @@ namespace Example
 			generator.resourcesPointPrefab = BuildResourcesPoint();
 			generator.tilesPrefabs = new List<MapTile>();
 			float d = RESOURCE_OFFSET;
-			Vector3[][] points = {
-				new Vector3[] { new Vector3(-d, 0f, -d), new Vector3(d, 0f, d) },
-				new Vector3[] { new Vector3(d, 0f, -d), new Vector3(-d, 0f, d) },
-				new Vector3[] { new Vector3(0f, 0f, d), new Vector3(0f, 0f, -d), new Vector3(d, 0f, 0f) },
-				new Vector3[] { new Vector3(-d, 0f, 0f), new Vector3(0f, 0f, 0f) }
+			// One resource point a tile kind: a save keeps only the tile of each point (MapGenerator.Save).
+			Vector3[] points = {
+				new Vector3(-d, 0f, -d), new Vector3(d, 0f, -d), new Vector3(0f, 0f, d), new Vector3(-d, 0f, 0f)
 			};
 			for (int i = 0; i < TILE_KINDS; i++) {
 				generator.tilesPrefabs.Add(BuildTile("Tile" + i, points[i % points.Length]));

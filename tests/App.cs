@@ -13,17 +13,33 @@ using Xunit;
 public static class App
 {
 	public const string PLAYER = MapWorld.PLAYER_TAG;
+	private static readonly string PREFS = Path.Combine(Path.GetTempPath(), "rts-tests");
+
+	static App()
+	{
+		if (Directory.Exists(PREFS)) {
+			Directory.Delete(PREFS, true);
+		}
+	}
 
 	// Starts the app on a PlayerPrefs file of the test's own (a new one unless given, to restart on it);
 	// seed writes prefs before the game reads them.
 	public static string Start(string prefs = null, Action seed = null)
 	{
-		prefs = prefs ?? Path.Combine(Path.GetTempPath(), "rts-tests", Guid.NewGuid().ToString("N") + ".txt");
+		prefs = prefs ?? Path.Combine(PREFS, Guid.NewGuid().ToString("N") + ".txt");
 		Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", prefs);
 		Host.Reset();
 		seed?.Invoke();
 		Program.Start();
 		return prefs;
+	}
+
+	// Seed: the tutorial's stages already done (their information screens pause the game).
+	public static void TutorialDone()
+	{
+		foreach (string stage in new[] { "TutorialTurrets", "TutorialSupply" }) {
+			PlayerPrefs.SetInt("tutorial.stage." + stage + ".completed", 1);
+		}
 	}
 
 	// Main menu, New game, and the map's first frames.
@@ -46,6 +62,7 @@ public static class App
 	public static Faction Side { get { return Faction.Find(PLAYER); } }
 	public static Scenario Scenario { get { return Scenario.Find(); } }
 	public static HUD Hud { get { return UIController.Find<HUD>(); } }
+	public static Unit[] Enemies { get { return Side.enemies.OfType<Unit>().ToArray(); } }
 
 	public static T One<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
 	public static T[] All<T>() where T : UnityEngine.Object { return (T[])UnityEngine.Object.FindObjectsOfType(typeof(T)); }
@@ -92,7 +109,7 @@ public static class App
 	// A prefab of the Map scene, by name.
 	public static T Prefab<T>(string name) where T : Component
 	{
-		return MapWorld.structures.Concat<Component>(MapWorld.constructions).Concat(MapWorld.units).Concat(MapWorld.trucks)
+		return MapWorld.structures.Concat<Component>(MapWorld.constructions).Concat(MapWorld.units)
 			.OfType<T>().First(c => c.name == name);
 	}
 

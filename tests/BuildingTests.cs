@@ -31,7 +31,7 @@ public class BuildingTests
 		Assert.True(hud.show);
 		Assert.Equal("$300", hud.playerInfoBar.resourcesLabel.text);
 		Assert.Equal("0/10", hud.playerInfoBar.progressLabel.text);
-		Assert.Equal("0:29", hud.playerInfoBar.timerLabel.text);
+		Assert.Equal(string.Format("0:{0:00}", (int)App.Scenario.cooldown), hud.playerInfoBar.timerLabel.text);
 		Assert.Equal(new[] { "Cannon", "Rockets", "Missile turret", "Oil tower", "Storage", "Supply" },
 			hud.actionBar.elements.Select(e => e.headerLabel.text));
 		Assert.Equal("$100", hud.actionBar.elements[0].priceLabel.text);
@@ -55,15 +55,20 @@ public class BuildingTests
 
 		Host.printed.Clear();
 		App.DragTo(0, new Vector3(0f, 0f, 0f));          // on the main base
-		App.DragTo(4, new Vector3(-19f, 0f, 0f));        // out of the area (40 wide)
+		App.DragTo(4, new Vector3(1f - App.Scenario.mainBase.buildingArea / 2f, 0f, 0f));   // 3 wide, across the area's edge
 		App.DragTo(3, new Vector3(-6f, 0f, -6f));        // no resource point
-		Assert.True(200 == side.resources, string.Join(";", App.All<Construction>().Select(c => c.name + c.position + " cam " + MapWorld.dynamicCamera.position)) + string.Join(";", App.Scenario.map.resourcesPoints.Select(p => p.position.ToString())));
+		Assert.Equal(200, side.resources);
 		Assert.Equal(3, Host.printed.Count(l => l == "Sound: ConstructionError"));
 		Assert.Single(App.All<Construction>());
 
-		// The oil tower on a free resource point, which the camera is moved over.
-		ResourcesPoint point = App.Scenario.map.resourcesPoints.Where(p => p.tower == null).OrderBy(p => p.position.sqrMagnitude).First();
+		// The oil tower: not on the first tower's point, but on a free one (the camera moved over them).
 		App.Scenario.mainBase.SetLevel(3);
+		Vector3 taken = App.One<OilTower>().position;
+		MapWorld.dynamicCamera.MoveTo(taken, false);
+		Host.Step();
+		App.DragTo(3, taken);
+		Assert.Equal(200, side.resources);
+		ResourcesPoint point = App.Scenario.map.resourcesPoints.Where(p => p.tower == null).OrderBy(p => p.position.sqrMagnitude).First();
 		MapWorld.dynamicCamera.MoveTo(point.position, false);
 		Host.Step();
 		App.DragTo(3, point.position + new Vector3(0.7f, 0f, -0.6f));
@@ -112,14 +117,15 @@ public class BuildingTests
 		Assert.Equal("Double cannon", upgraded.title);
 		App.Near(cannon.position, upgraded.position);
 
-		// The main base's level widens the building area (40, then 60 wide).
+		// The main base's level widens the building area.
 		BuildingGrid grid = App.One<BuildingGrid>();
-		Assert.False(grid.CheckBuildingArea(new Vector3(25f, 0f, 0f), new Vector2(1f, 1f)));
+		Vector3 outside = new Vector3(App.Scenario.mainBase.buildingArea / 2f + 1f, 0f, 0f);
+		Assert.False(grid.CheckBuildingArea(outside, new Vector2(1f, 1f)));
 		App.TapWorld(App.Scenario.mainBase.pivot);
 		App.TapAction(1);
 		Assert.Equal(1, App.Scenario.mainBase.level);
 		Assert.Equal(560, side.resources);
-		Assert.True(grid.CheckBuildingArea(new Vector3(25f, 0f, 0f), new Vector2(1f, 1f)));
+		Assert.True(grid.CheckBuildingArea(outside, new Vector2(1f, 1f)));
 
 		// The top turret has no upgrade: repair and destroy.
 		App.TapWorld(upgraded.pivot);

@@ -112,7 +112,7 @@ public class MenuTests
 		Assert.Equal(0, PlayerPrefs.GetInt("achievement.phase.5"));
 
 		Game.LoadMainMenu();
-		Host.Step();
+		Driver.Wait(0.1f);
 		MainMenu menu = UIController.Find<MainMenu>();
 		App.Tap(menu.achievementButton);
 		AchievementView[] views = menu.achievementsScreen.achievementViews;

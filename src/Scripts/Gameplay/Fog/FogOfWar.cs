@@ -36,10 +36,7 @@ public class FogOfWar : AObject
             {
                 Unit unit = enemies[i] as Unit;
                 if (unit != null) {
-                    bool visible = CheckVisibility(unit.position, true);
-                    if (unit.visible != visible) {
-                        unit.SetVisible(visible);
-                    }
+                    unit.SetVisible(CheckVisibility(unit.position, true));
                 }
             }
         }
