@@ -1,3 +1,4 @@
+// Part of the example, a stand-in for the host (Unity's scenes, prefabs and player loop): it builds the scenes in code and runs the game.
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text;

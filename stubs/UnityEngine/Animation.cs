@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: legacy Animation (playing or not) and Animator, whose triggers move it
+// Stand-in for the Unity engine: legacy Animation (a plain component) and Animator, whose triggers move it
 // between the states of a controller made by UnityHost.Host.AnimatorController; nothing is animated.
 using System;
 using System.Collections.Generic;
@@ -7,25 +7,6 @@ namespace UnityEngine
 {
 	public class Animation : Behaviour
 	{
-		[NonSerialized] private bool m_Playing;
-
-		public bool isPlaying { get { return m_Playing; } }
-
-		public bool Play()
-		{
-			m_Playing = isActiveAndEnabled;
-			return m_Playing;
-		}
-
-		public void Stop()
-		{
-			m_Playing = false;
-		}
-
-		internal override void SendDisable()
-		{
-			m_Playing = false;
-		}
 	}
 
 	// States joined by transitions, each taken when its trigger is set ("Any" as the source: from every state).
@@ -63,7 +44,6 @@ namespace UnityEngine
 	{
 		[NonSerialized] private string m_State;
 		[NonSerialized] private readonly Dictionary<int, float> m_Floats = new Dictionary<int, float>();
-		[NonSerialized] private readonly Dictionary<int, bool> m_Bools = new Dictionary<int, bool>();
 		[NonSerialized] private readonly HashSet<int> m_Triggers = new HashSet<int>();
 
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
@@ -73,18 +53,9 @@ namespace UnityEngine
 			get { return m_State ?? (runtimeAnimatorController != null ? runtimeAnimatorController.defaultState : null); }
 		}
 
-		public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
 		public void SetTrigger(int id) { m_Triggers.Add(id); }
-		public void ResetTrigger(string name) { ResetTrigger(StringToHash(name)); }
-		public void ResetTrigger(int id) { m_Triggers.Remove(id); }
-		public void SetFloat(string name, float value) { SetFloat(StringToHash(name), value); }
 		public void SetFloat(int id, float value) { m_Floats[id] = value; }
-		public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
 		public float GetFloat(int id) { float v; return m_Floats.TryGetValue(id, out v) ? v : 0f; }
-		public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
-		public void SetBool(int id, bool value) { m_Bools[id] = value; }
-		public bool GetBool(string name) { return GetBool(StringToHash(name)); }
-		public bool GetBool(int id) { bool v; return m_Bools.TryGetValue(id, out v) && v; }
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
@@ -109,7 +80,6 @@ namespace UnityEngine
 		{
 			m_State = null;
 			m_Floats.Clear();
-			m_Bools.Clear();
 			m_Triggers.Clear();
 		}
 

@@ -137,23 +137,13 @@ namespace UnityEngine
 			Object asset = Load(path);
 			return systemTypeInstance.IsInstanceOfType(asset) ? asset : null;
 		}
-
-		public static T Load<T>(string path) where T : Object
-		{
-			return Load(path, typeof(T)) as T;
-		}
 	}
 
 	public static class Debug
 	{
 		public static void Log(object message) { UnityHost.Host.Print(message == null ? "Null" : message.ToString()); }
-		public static void LogWarning(object message) { Log("Warning: " + message); }
 		public static void LogError(object message) { Log("Error: " + message); }
 		public static void LogException(Exception exception) { Log("Exception: " + exception); }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f) { }
 	}
 
 	public static class Gizmos

@@ -5,8 +5,6 @@ namespace UnityEngine
 {
 	public class Camera : Behaviour
 	{
-		private float m_Aspect;
-
 		public bool orthographic { get; set; }
 		public float orthographicSize { get; set; } = 5f;
 		public float fieldOfView { get; set; } = 60f;   // vertical, degrees
@@ -16,8 +14,7 @@ namespace UnityEngine
 
 		public float aspect
 		{
-			get { return m_Aspect > 0f ? m_Aspect : (float)Screen.width / Screen.height; }
-			set { m_Aspect = value; }
+			get { return (float)Screen.width / Screen.height; }
 		}
 
 		// The first enabled camera tagged "MainCamera" in the scene.
@@ -72,36 +69,25 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Vector3 point { get; set; }
-		public float distance { get; set; }
-		public Collider collider { get; internal set; }
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
 	}
 
+	// Nothing here makes a mask other than the default one, which has no layers.
 	public struct LayerMask
 	{
-		private int m_Mask;
-
-		public int value { get { return m_Mask; } set { m_Mask = value; } }
-
-		public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
-		public static implicit operator LayerMask(int intVal) { return new LayerMask { m_Mask = intVal }; }
+		public static implicit operator int(LayerMask mask) { return 0; }
 	}
 
 	public abstract class Collider : Component
 	{
-		public bool enabled { get; set; } = true;
-
-		// A hit from outside the collider within maxDistance; never while disabled or inactive.
+		// A hit from outside the collider within maxDistance; never while inactive.
 		public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
 		{
 			hitInfo = default(RaycastHit);
 			float distance;
-			if (!enabled || !gameObject.activeInHierarchy || !Intersect(ray, out distance) || distance > maxDistance) {
+			if (!gameObject.activeInHierarchy || !Intersect(ray, out distance) || distance > maxDistance) {
 				return false;
 			}
 			hitInfo.point = ray.GetPoint(distance);
-			hitInfo.distance = distance;
-			hitInfo.collider = this;
 			return true;
 		}
 
@@ -148,32 +134,21 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		public const int DefaultRaycastLayers = ~(1 << 2);
-
-		public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+		// A hit on a collider of an active scene object in the layers of the mask.
+		public static bool Raycast(Ray ray, float maxDistance, int layerMask)
 		{
-			RaycastHit hit;
-			return Raycast(ray, out hit, maxDistance, layerMask);
-		}
-
-		// The nearest hit on an enabled collider of an active scene object in the layers of the mask.
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-		{
-			hitInfo = default(RaycastHit);
-			bool found = false;
 			foreach (GameObject go in Runtime.objects) {
 				if ((layerMask & (1 << go.layer)) == 0 || !go.isSceneObject) {
 					continue;
 				}
 				foreach (Component c in go.components) {
 					RaycastHit hit;
-					if (c is Collider collider && collider.Raycast(ray, out hit, maxDistance) && (!found || hit.distance < hitInfo.distance)) {
-						hitInfo = hit;
-						found = true;
+					if (c is Collider collider && collider.Raycast(ray, out hit, maxDistance)) {
+						return true;
 					}
 				}
 			}
-			return found;
+			return false;
 		}
 	}
 }

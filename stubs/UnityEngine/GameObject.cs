@@ -11,10 +11,6 @@ namespace UnityEngine
 		internal bool m_Asset;          // on a root: the tree is a prefab (Host.MakePrefab)
 		internal bool m_DontDestroy;    // on a root: the tree survives scene loads
 
-		public GameObject() : this("New Game Object")
-		{
-		}
-
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -49,11 +45,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool CompareTag(string tag)
-		{
-			return this.tag == tag;
-		}
-
 		#region Components
 
 		public T AddComponent<T>() where T : Component
@@ -80,20 +71,10 @@ namespace UnityEngine
 			return default(T);
 		}
 
-		public Component GetComponent(Type type)
-		{
-			foreach (Component c in components) {
-				if (type.IsInstanceOfType(c)) {
-					return c;
-				}
-			}
-			return null;
-		}
-
-		public T GetComponentInChildren<T>(bool includeInactive = false)
+		public T GetComponentInChildren<T>()
 		{
 			foreach (GameObject go in transform.Tree()) {
-				if (includeInactive || go.activeInHierarchy) {
+				if (go.activeInHierarchy) {
 					T found = go.GetComponent<T>();
 					if (found != null) {
 						return found;
@@ -103,7 +84,7 @@ namespace UnityEngine
 			return default(T);
 		}
 
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+		public T[] GetComponentsInChildren<T>(bool includeInactive)
 		{
 			List<T> found = new List<T>();
 			foreach (GameObject go in transform.Tree()) {

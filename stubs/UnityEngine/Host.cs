@@ -78,7 +78,7 @@ namespace UnityHost
 		}
 
 		// One frame: time, Starts, FixedUpdates (one per 0.02 s of scaled time), Update, engine updates
-		// (agents, animators), due Invokes, LateUpdate, destroys, a requested LoadLevel, then input moves on.
+		// (agents, animators), due Invokes, LateUpdate, a requested LoadLevel, then input moves on.
 		public static void Step()
 		{
 			Runtime.Step();

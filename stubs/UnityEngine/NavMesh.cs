@@ -7,17 +7,12 @@ namespace UnityEngine
 	public enum NavMeshPathStatus
 	{
 		PathComplete,
-		PathPartial,
 		PathInvalid
 	}
 
 	public struct NavMeshHit
 	{
 		public Vector3 position { get; set; }
-		public Vector3 normal { get; set; }
-		public float distance { get; set; }
-		public int mask { get; set; }
-		public bool hit { get; set; }
 	}
 
 	public static class NavMesh
@@ -30,10 +25,10 @@ namespace UnityEngine
 		{
 			float distance = Math.Abs(sourcePosition.y);
 			if ((areaMask & WALKABLE) == 0 || distance > maxDistance) {
-				hit = new NavMeshHit { position = new Vector3(float.PositiveInfinity, float.PositiveInfinity, float.PositiveInfinity), distance = float.PositiveInfinity };
+				hit = new NavMeshHit { position = new Vector3(float.PositiveInfinity, float.PositiveInfinity, float.PositiveInfinity) };
 				return false;
 			}
-			hit = new NavMeshHit { position = OnMesh(sourcePosition), normal = Vector3.up, distance = distance, mask = WALKABLE, hit = true };
+			hit = new NavMeshHit { position = OnMesh(sourcePosition) };
 			return true;
 		}
 
@@ -49,7 +44,6 @@ namespace UnityEngine
 		public float angularSpeed { get; set; } = 120f;
 		public float acceleration { get; set; } = 8f;
 		public float stoppingDistance { get; set; }
-		public bool updateRotation { get; set; } = true;
 		public int avoidancePriority { get; set; } = 50;
 
 		[NonSerialized] private Vector3 m_Destination;
@@ -61,18 +55,10 @@ namespace UnityEngine
 		public Vector3 destination
 		{
 			get { return m_HasPath ? m_Destination : NavMesh.OnMesh(transform.position); }
-			set { SetDestination(value); }
 		}
 
 		public Vector3 velocity { get { return m_Velocity; } }
-		public bool hasPath { get { return m_HasPath; } }
-		public bool pathPending { get { return false; } }
 		public NavMeshPathStatus pathStatus { get { return NavMeshPathStatus.PathComplete; } }
-
-		public float remainingDistance
-		{
-			get { return m_HasPath ? Vector3.Distance(NavMesh.OnMesh(transform.position), m_Destination) : 0f; }
-		}
 
 		// As Unity 5: does not resume a stopped agent; fails on a disabled one.
 		public bool SetDestination(Vector3 target)
@@ -132,12 +118,10 @@ namespace UnityEngine
 			t.position = next;
 			m_Velocity = direction * (step / dt);
 
-			if (updateRotation) {
-				Quaternion facing = Quaternion.LookRotation(direction, Vector3.up);
-				float angle = Quaternion.Angle(t.rotation, facing);
-				float turn = angularSpeed * dt;
-				t.rotation = angle <= turn ? facing : Quaternion.Slerp(t.rotation, facing, turn / angle);
-			}
+			Quaternion facing = Quaternion.LookRotation(direction, Vector3.up);
+			float angle = Quaternion.Angle(t.rotation, facing);
+			float turn = angularSpeed * dt;
+			t.rotation = angle <= turn ? facing : Quaternion.Slerp(t.rotation, facing, turn / angle);
 		}
 	}
 

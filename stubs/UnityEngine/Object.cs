@@ -22,11 +22,6 @@ namespace UnityEngine
 		internal virtual string GetName() { return m_Name; }
 		internal virtual void SetName(string value) { m_Name = value; }
 
-		public int GetInstanceID()
-		{
-			return m_InstanceID;
-		}
-
 		public override string ToString()
 		{
 			return name + " (" + GetType().FullName + ")";
@@ -68,11 +63,6 @@ namespace UnityEngine
 		#endregion
 
 		#region Destroy, Instantiate, Find
-
-		public static void Destroy(Object obj, float t = 0f)
-		{
-			Runtime.Destroy(obj, t);
-		}
 
 		public static void DontDestroyOnLoad(Object target)
 		{
@@ -118,11 +108,6 @@ namespace UnityEngine
 				result.SetValue(found[i], i);
 			}
 			return (Object[])result;
-		}
-
-		public static T[] FindObjectsOfType<T>() where T : Object
-		{
-			return (T[])FindObjectsOfType(typeof(T));
 		}
 
 		#endregion

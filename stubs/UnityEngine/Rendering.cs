@@ -42,7 +42,6 @@ namespace UnityEngine
 		private readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
 		private readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
 		private readonly Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
-		private readonly Dictionary<string, Vector2> scales = new Dictionary<string, Vector2>();
 
 		public Material()
 		{
@@ -54,7 +53,6 @@ namespace UnityEngine
 			colors = new Dictionary<string, Color>(source.colors);
 			textures = new Dictionary<string, Texture>(source.textures);
 			offsets = new Dictionary<string, Vector2>(source.offsets);
-			scales = new Dictionary<string, Vector2>(source.scales);
 		}
 
 		internal override Object CloneAsset()
@@ -63,27 +61,17 @@ namespace UnityEngine
 		}
 
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
 
 		public void SetColor(string name, Color value) { colors[name] = value; }
 		public Color GetColor(string name) { Color c; return colors.TryGetValue(name, out c) ? c : Color.white; }
 		public void SetTexture(string name, Texture value) { textures[name] = value; }
-		public Texture GetTexture(string name) { Texture t; return textures.TryGetValue(name, out t) ? t : null; }
 		public void SetTextureOffset(string name, Vector2 value) { offsets[name] = value; }
-		public Vector2 GetTextureOffset(string name) { Vector2 v; return offsets.TryGetValue(name, out v) ? v : Vector2.zero; }
-		public void SetTextureScale(string name, Vector2 value) { scales[name] = value; }
-		public Vector2 GetTextureScale(string name) { Vector2 v; return scales.TryGetValue(name, out v) ? v : new Vector2(1f, 1f); }
 	}
 
 	public enum TextureFormat
 	{
 		Alpha8 = 1,
-		ARGB4444 = 2,
-		RGB24 = 3,
-		RGBA32 = 4,
-		ARGB32 = 5
+		RGBA32 = 4
 	}
 
 	public class Texture : Object
@@ -118,8 +106,6 @@ namespace UnityEngine
 		public TextureFormat format { get; }
 
 		public Color GetPixel(int x, int y) { return pixels[Index(x, y)]; }
-		public void SetPixel(int x, int y, Color color) { pixels[Index(x, y)] = color; }
-		public Color[] GetPixels() { return (Color[])pixels.Clone(); }
 		public void SetPixels(Color[] colors) { SetPixels(0, 0, width, height, colors); }
 
 		// A block of blockWidth x blockHeight pixels from (x, y), rows from the bottom.
@@ -149,26 +135,13 @@ namespace UnityEngine
 	// Particles are counted, not simulated.
 	public class ParticleSystem : Component
 	{
-		public struct EmitParams
-		{
-			public Vector3 position { get; set; }
-			public Vector3 velocity { get; set; }
-			public float startSize { get; set; }
-			public float startLifetime { get; set; }
-			public Color startColor { get; set; }
-		}
-
 		public Color startColor { get; set; } = Color.white;
 		public float startSize { get; set; } = 1f;
 		public float startLifetime { get; set; } = 5f;
-		public float startSpeed { get; set; } = 5f;
 
 		// Particles emitted since the system was made (counted, not simulated).
-		public int particleCount { get { return m_Emitted; } }
 		[NonSerialized] private int m_Emitted;
 
-		public void Emit(int count) { m_Emitted += count; }
 		public void Emit(Vector3 position, Vector3 velocity, float size, float lifetime, Color color) { m_Emitted++; }
-		public void Emit(EmitParams emitParams, int count) { m_Emitted += count; }
 	}
 }

@@ -28,7 +28,6 @@ namespace UnityEngine
 		private static readonly List<Behaviour> deferred = new List<Behaviour>();
 		private static readonly List<Component> unfilled = new List<Component>();
 		private static readonly List<Invocation> invokes = new List<Invocation>();
-		private static readonly List<KeyValuePair<Object, double>> destroyQueue = new List<KeyValuePair<Object, double>>();
 
 		private static int building;   // > 0 while a scene's build action runs
 		private static int running;    // > 0 while the host runs a frame, a scene load, a pause or a quit
@@ -168,13 +167,6 @@ namespace UnityEngine
 
 		#region Destroy
 
-		internal static void Destroy(Object obj, float delay)
-		{
-			if (obj) {
-				destroyQueue.Add(new KeyValuePair<Object, double>(obj, delay > 0f ? Time.m_Time + delay : double.NegativeInfinity));
-			}
-		}
-
 		// OnDisable, then OnDestroy (for what was awake), then the objects compare equal to null.
 		internal static void DestroyNow(Object obj)
 		{
@@ -203,31 +195,6 @@ namespace UnityEngine
 					}
 				}
 				objects.RemoveAll(g => g.m_Destroyed);
-			}
-			else if (obj is Component component) {
-				if (component is Behaviour b) {
-					if (b.live) {
-						Unregister(b);
-						b.SendDisable();
-					}
-					if (b.awakened) {
-						b.SendDestroy();
-					}
-				}
-				component.m_Destroyed = true;
-				component.gameObject.components.Remove(component);
-			}
-			else {
-				obj.m_Destroyed = true;
-			}
-		}
-
-		private static void RunDestroyQueue()
-		{
-			List<KeyValuePair<Object, double>> due = destroyQueue.FindAll(e => e.Value <= Time.m_Time);
-			destroyQueue.RemoveAll(e => e.Value <= Time.m_Time);
-			foreach (KeyValuePair<Object, double> entry in due) {
-				DestroyNow(entry.Key);
 			}
 		}
 
@@ -275,11 +242,6 @@ namespace UnityEngine
 		internal static void AddInvoke(MonoBehaviour target, string methodName, float delay)
 		{
 			invokes.Add(new Invocation { target = target, methodName = methodName, time = Time.m_Time + delay });
-		}
-
-		internal static void CancelInvoke(MonoBehaviour target, string methodName)
-		{
-			invokes.RemoveAll(i => ReferenceEquals(i.target, target) && (methodName == null || i.methodName == methodName));
 		}
 
 		private static void RunInvokes()
@@ -331,7 +293,6 @@ namespace UnityEngine
 				}
 				RunInvokes();
 				Call(lateUpdates, m => m.lateUpdate);
-				RunDestroyQueue();
 				if (pendingScene != null) {
 					string scene = pendingScene;
 					pendingScene = null;
@@ -454,7 +415,6 @@ namespace UnityEngine
 			deferred.Clear();
 			unfilled.Clear();
 			invokes.Clear();
-			destroyQueue.Clear();
 			building = 0;
 			running = 0;
 		}

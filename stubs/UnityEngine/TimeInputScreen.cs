@@ -48,18 +48,12 @@ namespace UnityEngine
 	{
 		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
 	public enum KeyCode
 	{
-		None = 0,
-		Backspace = 8,
-		Tab = 9,
-		Return = 13,
-		Escape = 27,
-		Space = 32
+		Escape = 27
 	}
 
 	public static class Input
@@ -70,16 +64,14 @@ namespace UnityEngine
 		private static readonly Dictionary<KeyCode, KeyState> keys = new Dictionary<KeyCode, KeyState>();
 
 		public static int touchCount { get { return m_Touches.Length; } }
-		public static Touch[] touches { get { return (Touch[])m_Touches.Clone(); } }
 
 		public static Touch GetTouch(int index)
 		{
 			return m_Touches[index];
 		}
 
-		// A pressed key is down for one frame (GetKeyDown, GetKey) and released the next (GetKeyUp).
+		// A pressed key is down for one frame (GetKeyDown) and released the next (GetKeyUp).
 		public static bool GetKeyDown(KeyCode key) { return Is(key, KeyState.Down); }
-		public static bool GetKey(KeyCode key) { return Is(key, KeyState.Down); }
 		public static bool GetKeyUp(KeyCode key) { return Is(key, KeyState.Up); }
 
 		private static bool Is(KeyCode key, KeyState state)

@@ -7,7 +7,6 @@ namespace UnityEngine
 {
 	public enum Space
 	{
-		World,
 		Self
 	}
 
@@ -35,18 +34,6 @@ namespace UnityEngine
 		{
 			get { return m_Parent == null ? m_LocalRotation : m_Parent.rotation * m_LocalRotation; }
 			set { m_LocalRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
-		}
-
-		public Vector3 eulerAngles
-		{
-			get { return rotation.eulerAngles; }
-			set { rotation = Quaternion.Euler(value); }
-		}
-
-		public Vector3 localEulerAngles
-		{
-			get { return m_LocalRotation.eulerAngles; }
-			set { m_LocalRotation = Quaternion.Euler(value); }
 		}
 
 		public Vector3 lossyScale
@@ -85,16 +72,6 @@ namespace UnityEngine
 			return m_Parent == null ? v : m_Parent.TransformVector(v);
 		}
 
-		public Vector3 TransformDirection(Vector3 direction)
-		{
-			return rotation * direction;
-		}
-
-		public Vector3 InverseTransformDirection(Vector3 direction)
-		{
-			return Quaternion.Inverse(rotation) * direction;
-		}
-
 		// Component-wise division; a zero scale maps to zero.
 		private static Vector3 Unscale(Vector3 v, Vector3 scale)
 		{
@@ -107,26 +84,7 @@ namespace UnityEngine
 
 		public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
 		{
-			Quaternion q = Quaternion.Euler(eulers);
-			if (relativeTo == Space.Self) {
-				m_LocalRotation = m_LocalRotation * q;
-			}
-			else {
-				rotation = q * rotation;
-			}
-		}
-
-		public void LookAt(Vector3 worldPosition)
-		{
-			Vector3 direction = worldPosition - position;
-			if (direction != Vector3.zero) {
-				rotation = Quaternion.LookRotation(direction, Vector3.up);
-			}
-		}
-
-		public void LookAt(Transform target)
-		{
-			LookAt(target.position);
+			m_LocalRotation = m_LocalRotation * Quaternion.Euler(eulers);
 		}
 
 		#endregion
@@ -145,11 +103,6 @@ namespace UnityEngine
 		public Transform GetChild(int index)
 		{
 			return m_Children[index];
-		}
-
-		public void SetParent(Transform parent)
-		{
-			SetParent(parent, true);
 		}
 
 		public void SetParent(Transform parent, bool worldPositionStays)
@@ -177,26 +130,6 @@ namespace UnityEngine
 			if (wasActive != gameObject.activeInHierarchy) {
 				Runtime.HierarchyChanged(gameObject);
 			}
-		}
-
-		// The child of that name, or the descendant at that path ("a/b").
-		public Transform Find(string name)
-		{
-			Transform current = this;
-			foreach (string part in name.Split('/')) {
-				Transform next = null;
-				foreach (Transform child in current.m_Children) {
-					if (child.name == part) {
-						next = child;
-						break;
-					}
-				}
-				if (next == null) {
-					return null;
-				}
-				current = next;
-			}
-			return current;
 		}
 
 		public IEnumerator GetEnumerator()

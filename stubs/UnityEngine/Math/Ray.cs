@@ -12,7 +12,7 @@ namespace UnityEngine
 		}
 
 		public Vector3 origin { get; set; }
-		public Vector3 direction { get { return m_Direction; } set { m_Direction = value.normalized; } }
+		public Vector3 direction { get { return m_Direction; } }
 
 		public Vector3 GetPoint(float distance)
 		{
