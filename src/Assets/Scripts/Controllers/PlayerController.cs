@@ -647,6 +647,7 @@ public class PlayerController : AObject
                         {
                             constructionSample.SetLocation(resourcesPoint.position);
                             constructionSample.disable = false;
+                            constructionSample.show = true;
                             return;
                         }
                     }

@@ -123,7 +123,8 @@ public class InteractiveElementController : UIElement, UIEventListener {
         Vector3 elementPoint  = GetProjection(element.pivot, cameraDirection, colliderPosition);
         float   sqrDistance   = (new Vector2(point.x, point.z) - new Vector2(elementPoint.x, elementPoint.z)).sqrMagnitude;
         float   elementBound  = element.bound * element.bound;
-        if (sqrDistance < elementBound && (element.priority >= priority) && sqrDistance < distance) {
+        if (sqrDistance < elementBound && (element.priority > priority || (element.priority == priority && sqrDistance < distance))) {
+          priority      = element.priority;
           distance      = sqrDistance;
           result        = element;
         }

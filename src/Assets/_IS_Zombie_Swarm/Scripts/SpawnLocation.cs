@@ -24,14 +24,14 @@ public class SpawnLocation : AObject
 			if (Mathf.Abs(point.x) > Mathf.Abs(point.z))
 			{
 				float direction1 = Vector3.Angle(new Vector2(point.x, point.z), Mathf.Sign(point.x) * Vector2.right);
-				point.x = Mathf.Sign(point.x) * size.x;
-				point.z = Mathf.Sign(point.z) * size.x * Mathf.Tan(direction1 * Mathf.Deg2Rad);
+				point.x = Mathf.Sign(point.x) * halfSize.x;
+				point.z = Mathf.Sign(point.z) * halfSize.x * Mathf.Tan(direction1 * Mathf.Deg2Rad);
 			}
 			else
 			{
 				float direction2 = Vector3.Angle(new Vector2(point.x, point.z), Mathf.Sign(point.z) * Vector2.up);
-				point.z = Mathf.Sign(point.z) * size.y;
-				point.x = Mathf.Sign(point.x) * size.y * Mathf.Tan(direction2 * Mathf.Deg2Rad);
+				point.z = Mathf.Sign(point.z) * halfSize.y;
+				point.x = Mathf.Sign(point.x) * halfSize.y * Mathf.Tan(direction2 * Mathf.Deg2Rad);
 			}
 		}
 		return point;

@@ -58,8 +58,8 @@ public class MainBase : ResourcesStorage
             float health = float.Parse(components[1]);
             int level = int.Parse(components[2]);
             MainBase mainBase = Construct<MainBase>(position);
-            mainBase.SetHealthRate(health);
             mainBase.SetLevel(level);
+            mainBase.SetHealthRate(health);
         }
         else
         {

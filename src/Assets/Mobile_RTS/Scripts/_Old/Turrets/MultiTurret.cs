@@ -126,7 +126,7 @@ public class MultiTurret : Turret
 		for (int i = 0; i < enemies.Count; i++) {
 			Target target = enemies[i];
 			if (target.visible && weapon.CheckTarget(target)) {
-				if (!(result == null) && target.priority < result.priority) {
+				if (!(result == null) && target.attackPriority < result.attackPriority) {
 					continue;
 				}
 				float sqrMagnitude = (point - target.position).sqrMagnitude;
