@@ -88,6 +88,13 @@ public static class App
 		Driver.Drag(a.x, a.y, b.x, b.y);
 	}
 
+	// One finger at the point in that phase of a touch, for a frame.
+	public static void Touch(Vector2 point, TouchPhase phase)
+	{
+		Host.SetTouches(new Touch { fingerId = 0, position = point, phase = phase });
+		Host.Step();
+	}
+
 	// The action bar's element of that index, tapped (its buttons: repair, upgrade, destroy / cancel).
 	public static void TapAction(int index) { Tap(Hud.actionBar.elements[index]); }
 

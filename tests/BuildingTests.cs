@@ -39,7 +39,8 @@ public class BuildingTests
 
 	// Job 6: a construction dragged from the action bar onto free cells of the building area is paid and
 	// becomes its structure; a drop outside the area or off a free resource point costs nothing and
-	// plays the error sound; the oil tower goes on a free resource point.
+	// plays the error sound; the oil tower goes on a free resource point, its sample shown there as the
+	// finger comes onto it.
 	[Fact]
 	public void DroppedConstructionIsPaidAndBecomesItsStructureAndBadDropsCostNothing()
 	{
@@ -71,7 +72,17 @@ public class BuildingTests
 		ResourcesPoint point = App.Scenario.map.resourcesPoints.Where(p => p.tower == null).OrderBy(p => p.position.sqrMagnitude).First();
 		MapWorld.dynamicCamera.MoveTo(point.position, false);
 		Host.Step();
-		App.DragTo(3, point.position + new Vector3(0.7f, 0f, -0.6f));
+		// The finger straight from the action bar onto the point: the sample shows there, green, until it lifts.
+		Vector2 drop = App.World(point.position + new Vector3(0.7f, 0f, -0.6f));
+		App.Touch(App.Ui(App.Hud.actionBar.elements[3]), TouchPhase.Began);
+		App.Touch(drop, TouchPhase.Moved);
+		StructureSample sample = App.One<StructureSample>();
+		Assert.NotNull(sample);
+		Assert.Equal(Color.green, sample.renderers[0].material.color);
+		Driver.Wait(0.5f);
+		App.Near(point.position, sample.position);
+		App.Touch(drop, TouchPhase.Ended);
+		Host.SetTouches();
 		OilTowerConstruction towerConstruction = App.One<OilTowerConstruction>();
 		App.Near(point.position, towerConstruction.position);
 		Assert.Same(towerConstruction, point.construction);

@@ -50,8 +50,23 @@ public class CombatTests
 		Assert.True(Scenario.inProgress);
 	}
 
-	// Job 11: a turret takes a visible enemy in range, turns to it, fires, and its mount hits: damage and
-	// ammo with the player's upgrade levels applied.
+	// Job 10: a wave comes from behind the structure outermost against its direction, but from within the
+	// world: from beyond its border, at the border (half the world's size from the centre).
+	[Fact]
+	public void WaveFromBeyondTheWorldsBorderComesAtTheBorder()
+	{
+		App.NewGame(App.TutorialDone);
+		Assert.True(App.Until(() => App.Scenario.activePhase != null, 31f));
+		App.Build<Turret>("CannonTurret", new Vector3(0f, 0f, -170f));   // 60 behind them: 230 out
+		App.Build<Turret>("CannonTurret", new Vector3(-170f, 0f, 0f));
+		App.Scenario.activePhase.SpawnWave(Vector3.forward);
+		App.Scenario.activePhase.SpawnWave(Vector3.right);
+		Assert.NotEmpty(App.Enemies);
+		Assert.All(App.Enemies, u => Assert.Equal(-200f, Mathf.Min(u.position.x, u.position.z), 1));
+	}
+
+	// Job 11: a turret takes a visible enemy in range (of the highest attack priority), turns to it, fires,
+	// and its mount hits: damage and ammo with the player's upgrade levels applied.
 	[Fact]
 	public void TurretAimsFiresAndHitsWithUpgradeLevelsApplied()
 	{
@@ -66,6 +81,12 @@ public class CombatTests
 		Vector3 aim = tank.position - turret.weapon.position;
 		aim.y = 0f;
 		Assert.True(Vector3.Angle(turret.weapon.forward, aim) < 10f);
+
+		// The missile turret takes the enemy of the highest attack priority in range before a nearer one.
+		MultiTurret missile = App.Build<MultiTurret>("MissileTurret", new Vector3(5f, 0f, 5f));
+		App.Enemy<Soldier>(new Vector3(12f, 0f, 5f));
+		Driver.Wait(0.5f);
+		Assert.Equal(new Target[] { tank }, missile.targets);
 	}
 
 	// Job 14: the structures' platforms clear the minimap's fog and the visibility map around them, and

@@ -32,7 +32,7 @@ public class EconomyTests
 		Assert.Equal("$350", App.Hud.playerInfoBar.resourcesLabel.text);
 	}
 
-	// Job 8: a killed enemy drops a barrel; tapped, it gives its oil.
+	// Job 8: a killed enemy drops a barrel; tapped, even near a structure, it gives its oil.
 	[Fact]
 	public void BarrelOfAKilledEnemyIsTappedForIncome()
 	{
@@ -48,7 +48,9 @@ public class EconomyTests
 		Assert.Equal(5, barrel.amount);
 		Driver.Wait(1f);
 
-		App.TapWorld(barrel.position);
+		// Beside a storage, a tap nearer the storage still takes the barrel: a barrel comes before a structure.
+		App.Build<ResourcesStorage>("Storage", barrel.position + new Vector3(1.4f, 0f, 0f));
+		App.TapWorld(barrel.position + new Vector3(0.9f, 0f, 0f));
 		Assert.Equal(305, App.Side.resources);
 		Assert.Null(App.One<Barrel>());
 		Assert.Contains("Sound: PickUpResources", Host.printed);

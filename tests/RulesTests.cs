@@ -301,9 +301,9 @@ public class RulesTests
 		// the ground never hears of it.
 		Vector2 pause = App.Ui(hud.pauseButton);
 		groundTouches = 0;
-		Touch(pause, TouchPhase.Began);
-		Touch(new Vector2(568f, 300f), TouchPhase.Moved);
-		Touch(new Vector2(568f, 300f), TouchPhase.Ended);
+		App.Touch(pause, TouchPhase.Began);
+		App.Touch(new Vector2(568f, 300f), TouchPhase.Moved);
+		App.Touch(new Vector2(568f, 300f), TouchPhase.Ended);
 		Host.SetTouches();
 		Host.Step();
 		Assert.False(hud.pauseMenuScreen.show);
@@ -311,11 +311,5 @@ public class RulesTests
 		App.Tap(pause);
 		Assert.True(hud.pauseMenuScreen.show);
 		Assert.Equal(0, groundTouches);
-	}
-
-	private static void Touch(Vector2 point, TouchPhase phase)
-	{
-		Host.SetTouches(new Touch { fingerId = 0, position = point, phase = phase });
-		Host.Step();
 	}
 }

@@ -17,6 +17,9 @@ public class SaveTests
 		App.StopOil();
 		Turret cannon = App.Build<Turret>("CannonTurret", new Vector3(5f, 0f, 5f));
 		cannon.Hit(new Damage(cannon.health / 2f));
+		MainBase mainBase = App.Scenario.mainBase;
+		mainBase.Upgrade();
+		mainBase.Hit(new Damage(mainBase.health / 2f));   // its health rate comes back at its level
 		App.Prefab<Construction>("StorageConstruction").Instantiate<Construction>(new Vector3(-6f, 0f, -6f), Quaternion.identity).Init();
 		App.Side.Income(77);
 		MapWorld.dynamicCamera.MoveTo(new Vector3(10f, 0f, -5f), false);
