@@ -101,24 +101,8 @@ namespace Example
 		// Clicks of every button, dialogs opening and closing.
 		private static void BuildSounds(Transform root, MainMenu menu)
 		{
-			UISoundManager sounds = UiKit.Part<UISoundManager>("UISoundManager", root);
-			sounds.audioSources = UiKit.Sources(sounds.transform, 2);
-
-			UISoundManager.ButtonSound buttonSound = new UISoundManager.ButtonSound();
-			buttonSound.name = "Buttons";
-			buttonSound.clickSound = UiKit.Clip("ButtonClick");
-			List<UIButton> buttons = new List<UIButton>(root.GetComponentsInChildren<UIButton>(true));
-			buttonSound.buttons = buttons.ToArray();
-			sounds.buttonsSounds = new UISoundManager.ButtonSound[] { buttonSound };
-
-			UISoundManager.DialogSound dialogSound = new UISoundManager.DialogSound();
-			dialogSound.name = "Dialogs";
-			dialogSound.openSound = UiKit.Clip("DialogOpen");
-			dialogSound.closeSound = UiKit.Clip("DialogClose");
-			dialogSound.screens = new UIScreen[] { menu.exitDialog, menu.rateDialog, menu.upgradesScreen, menu.achievementsScreen };
-			sounds.dialogsSounds = new UISoundManager.DialogSound[] { dialogSound };
-
-			sounds.actionBar = new UISoundManager.ActionBarSound();
+			UiKit.Sounds(root, root.GetComponentsInChildren<UIButton>(true), "Dialog",
+				new UIScreen[] { menu.exitDialog, menu.rateDialog, menu.upgradesScreen, menu.achievementsScreen });
 		}
 	}
 }

@@ -311,26 +311,10 @@ namespace Example
 		// Clicks of the buttons, the pause / game-over / information screens opening and closing, the action bar.
 		private static void BuildSounds(Transform root, HUD hud)
 		{
-			UISoundManager sounds = UiKit.Part<UISoundManager>("UISoundManager", root);
-			sounds.audioSources = UiKit.Sources(sounds.transform, 2);
-
-			UISoundManager.ButtonSound buttonSound = new UISoundManager.ButtonSound();
-			buttonSound.name = "Buttons";
-			buttonSound.clickSound = UiKit.Clip("ButtonClick");
-			buttonSound.buttons = new UIButton[] {
+			UISoundManager sounds = UiKit.Sounds(root, new UIButton[] {
 				hud.pauseButton, hud.pauseMenuScreen.resumeButton, hud.pauseMenuScreen.soundButton, hud.pauseMenuScreen.exitButton,
 				hud.gameOverScreen.exitButton, hud.informationScreen.doneButton
-			};
-			sounds.buttonsSounds = new UISoundManager.ButtonSound[] { buttonSound };
-
-			UISoundManager.DialogSound dialogSound = new UISoundManager.DialogSound();
-			dialogSound.name = "Screens";
-			dialogSound.openSound = UiKit.Clip("ScreenOpen");
-			dialogSound.closeSound = UiKit.Clip("ScreenClose");
-			dialogSound.screens = new UIScreen[] { hud.pauseMenuScreen, hud.gameOverScreen, hud.informationScreen };
-			sounds.dialogsSounds = new UISoundManager.DialogSound[] { dialogSound };
-
-			sounds.actionBar = new UISoundManager.ActionBarSound();
+			}, "Screen", new UIScreen[] { hud.pauseMenuScreen, hud.gameOverScreen, hud.informationScreen });
 			sounds.actionBar.focusSound = UiKit.Clip("ActionFocus");
 			sounds.actionBar.clickSound = UiKit.Clip("ActionClick");
 			sounds.actionBar.actionBar = hud.actionBar;

@@ -187,6 +187,29 @@ namespace Example
 			return sources;
 		}
 
+		// The UI sounds: a click for the buttons, an open and a close sound (named "<dialogs>Open/Close") for the screens.
+		public static UISoundManager Sounds(Transform root, UIButton[] buttons, string dialogs, UIScreen[] screens)
+		{
+			UISoundManager sounds = Part<UISoundManager>("UISoundManager", root);
+			sounds.audioSources = Sources(sounds.transform, 2);
+
+			UISoundManager.ButtonSound buttonSound = new UISoundManager.ButtonSound();
+			buttonSound.name = "Buttons";
+			buttonSound.clickSound = Clip("ButtonClick");
+			buttonSound.buttons = buttons;
+			sounds.buttonsSounds = new UISoundManager.ButtonSound[] { buttonSound };
+
+			UISoundManager.DialogSound dialogSound = new UISoundManager.DialogSound();
+			dialogSound.name = dialogs;
+			dialogSound.openSound = Clip(dialogs + "Open");
+			dialogSound.closeSound = Clip(dialogs + "Close");
+			dialogSound.screens = screens;
+			sounds.dialogsSounds = new UISoundManager.DialogSound[] { dialogSound };
+
+			sounds.actionBar = new UISoundManager.ActionBarSound();
+			return sounds;
+		}
+
 		public static AnimationCurve Linear()
 		{
 			return AnimationCurve.Linear(0f, 0f, 1f, 1f);
