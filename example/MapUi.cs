@@ -241,13 +241,15 @@ namespace Example
 		#region Status bars
 
 		// The structures', constructions' and trucks' prefabs (MapWorld's) get their status bars' prefabs.
+		// The main base's level, the oil tower's oil left and a turret's ammo go in a second bar, under the health.
 		private static void SetStatusBarPrefabs()
 		{
-			UIStructureStatusBar structureBar = BuildStructureStatusBar();
+			UIStructureStatusBar structureBar = BuildStructureStatusBar(1);
+			UIStructureStatusBar twoBars = BuildStructureStatusBar(2);
 			UIConstructionStatusBar constructionBar = BuildConstructionStatusBar();
 			UITruckStatusBar truckBar = BuildTruckStatusBar();
 			foreach (Structure structure in MapWorld.structures) {
-				structure.statusBarPrefab = structureBar;
+				structure.statusBarPrefab = structure is MainBase || structure is OilTower || structure is Turret ? twoBars : structureBar;
 			}
 			foreach (Construction construction in MapWorld.constructions) {
 				construction.statusBarPrefab = constructionBar;
@@ -269,9 +271,9 @@ namespace Example
 			return statusBar;
 		}
 
-		private static UIStructureStatusBar BuildStructureStatusBar()
+		private static UIStructureStatusBar BuildStructureStatusBar(int progressBars)
 		{
-			UIStructureStatusBar statusBar = BuildStatusBar<UIStructureStatusBar>("StructureStatusBar", null, 1);
+			UIStructureStatusBar statusBar = BuildStatusBar<UIStructureStatusBar>("StructureStatusBar", null, progressBars);
 			statusBar.statusBar = statusBar.progressBars[0];
 			UIRepairAnimation repair = UiKit.Part<UIRepairAnimation>("RepairIcon", statusBar.transform, -STATUS_BAR_WIDTH / 2f - 12f, 0f);
 			repair.iconRenderer = UiKit.Mesh("Icon", repair.transform);

@@ -226,7 +226,6 @@ namespace Example
 			structures = new List<Structure>();
 			trucks = new List<Truck>();
 			units = new List<Unit>();
-			clips.Clear();
 
 			BuildScene();
 		}

@@ -19,21 +19,21 @@ namespace Example
 			explosionPrefab = Part<Effect>("Explosion");
 			explosionPrefab.lifetime = EXPLOSION_TIME;
 			Mesh("Fire", explosionPrefab.transform);
-			Sound("Sound", explosionPrefab.transform, Clip("Explosion"));
-			Prefab(explosionPrefab);
+			Sound("Sound", explosionPrefab.transform, UiKit.Clip("Explosion"));
+			UiKit.Prefab(explosionPrefab);
 
 			// A turret's wreck: its base and its weapon, each turned as they were.
 			wreckPrefab = Part<Effect>("TurretWreck");
 			wreckPrefab.lifetime = WRECK_TIME;
 			Mesh("Base", wreckPrefab.transform);
 			Mesh("Weapon", wreckPrefab.transform, Vector3.up);
-			Sound("Sound", wreckPrefab.transform, Clip("Explosion"));
-			Prefab(wreckPrefab);
+			Sound("Sound", wreckPrefab.transform, UiKit.Clip("Explosion"));
+			UiKit.Prefab(wreckPrefab);
 
 			explosionSoundPrefab = Part<Effect>("ExplosionSound");
 			explosionSoundPrefab.lifetime = EXPLOSION_TIME;
-			Sound("Sound", explosionSoundPrefab.transform, Clip("Hit"));
-			Prefab(explosionSoundPrefab);
+			Sound("Sound", explosionSoundPrefab.transform, UiKit.Clip("Hit"));
+			UiKit.Prefab(explosionSoundPrefab);
 
 			barrelPrefab = Part<Barrel>("Barrel");
 			barrelPrefab.gameObject.tag = PLAYER_TAG;
@@ -41,11 +41,11 @@ namespace Example
 			barrelPrefab.priority = 2;
 			barrelPrefab.speed = BARREL_SPEED;
 			Mesh("Model", barrelPrefab.transform);
-			Prefab(barrelPrefab);
+			UiKit.Prefab(barrelPrefab);
 
 			targetSelectionPrefab = Part<TargetSelection>("TargetSelection");
 			Mesh("Ring", targetSelectionPrefab.transform);
-			Prefab(targetSelectionPrefab);
+			UiKit.Prefab(targetSelectionPrefab);
 		}
 
 		// One particle system per effect type.
@@ -72,7 +72,7 @@ namespace Example
 			alert.blinkAnimation.meshRenderer = alert.meshRenderer;
 			alert.blinkAnimation.frequency = 2f;
 			alert.locatable = false;
-			return Prefab(alert);
+			return UiKit.Prefab(alert);
 		}
 
 		private static SandStorm BuildSandStorm()
@@ -81,7 +81,7 @@ namespace Example
 			storm.time = new Interval(STORM_MIN_TIME, STORM_MAX_TIME);
 			storm.fadeTime = 5f;
 			storm.volume = 0.5f;
-			storm.audioSource = Sound("Wind", storm.transform, Clip("SandStorm"), true);
+			storm.audioSource = Sound("Wind", storm.transform, UiKit.Clip("SandStorm"));
 			StormAnimation animation = storm.gameObject.AddComponent<StormAnimation>();
 			animation.meshRenderer = Mesh("Dust", storm.transform);
 			animation.meshRenderer.material.SetColor("_Color", new Color(0.8f, 0.7f, 0.5f, 1f));
@@ -91,7 +91,7 @@ namespace Example
 			animation.dustVelocity = new Vector2(0.2f, 0.1f);
 			animation.fadeTime = 5f;
 			storm.stormAnimation = animation;
-			return Prefab(storm);
+			return UiKit.Prefab(storm);
 		}
 	}
 }

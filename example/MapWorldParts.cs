@@ -1,11 +1,9 @@
 // Part of the example, a stand-in for the host (Unity's scenes, prefabs and player loop): it builds the scenes in code and runs the game.
-using System.Collections.Generic;
 using UnityEngine;
-using UnityHost;
 
 namespace Example
 {
-	// Small builders the world's prefabs and scene objects are made of: nodes, blank renderers, sounds, icons, curves.
+	// Small builders the world's prefabs and scene objects are made of: nodes, blank renderers, sounds, curves.
 	public static partial class MapWorld
 	{
 		// A GameObject under the parent (or at the root) at that local position.
@@ -42,63 +40,22 @@ namespace Example
 			return renderers;
 		}
 
-		private static readonly Dictionary<string, AudioClip> clips = new Dictionary<string, AudioClip>();
-
-		// A silent clip with that name (one per name).
-		private static AudioClip Clip(string name)
-		{
-			AudioClip clip;
-			if (!clips.TryGetValue(name, out clip) || clip == null) {
-				clip = AudioClip.Create(name, 1, 1, 44100, false);
-				clips[name] = clip;
-			}
-			return clip;
-		}
-
 		private static AudioClip[] Clips(params string[] names)
 		{
 			AudioClip[] result = new AudioClip[names.Length];
 			for (int i = 0; i < names.Length; i++) {
-				result[i] = Clip(names[i]);
+				result[i] = UiKit.Clip(names[i]);
 			}
 			return result;
 		}
 
-		// An audio source on its own node, not playing by itself.
-		private static AudioSource Sound(string name, Transform parent, AudioClip clip = null, bool loop = false)
+		// An audio source on its own node that plays its clip whenever it is enabled (Play On Awake):
+		// for the sounds that the game only switches on, fades or pitches, never plays itself.
+		private static AudioSource Sound(string name, Transform parent, AudioClip clip)
 		{
 			AudioSource source = Part<AudioSource>(name, parent);
-			source.playOnAwake = false;
-			source.loop = loop;
 			source.clip = clip;
 			return source;
-		}
-
-		private static AudioSource[] Sounds(Transform parent, int count)
-		{
-			AudioSource[] sources = new AudioSource[count];
-			for (int i = 0; i < count; i++) {
-				sources[i] = Sound("Sound" + i, parent);
-			}
-			return sources;
-		}
-
-		// A blank 1x1 icon.
-		private static Texture2D Icon(string name)
-		{
-			Texture2D texture = new Texture2D(1, 1);
-			texture.name = name;
-			return texture;
-		}
-
-		private static AnimationCurve Linear()
-		{
-			return AnimationCurve.Linear(0f, 0f, 1f, 1f);
-		}
-
-		private static AnimationCurve Constant(float value)
-		{
-			return AnimationCurve.Linear(0f, value, 1f, value);
 		}
 
 		// Up and back down: 0 at the ends, 1 in the middle.
@@ -111,13 +68,6 @@ namespace Example
 		private static AObject Point(string name, Transform parent, Vector3 localPosition)
 		{
 			return Part<AObject>(name, parent, localPosition);
-		}
-
-		// Turns the tree into an asset; the component keeps pointing at it.
-		private static T Prefab<T>(T component) where T : Component
-		{
-			Host.MakePrefab(component.gameObject);
-			return component;
 		}
 	}
 }

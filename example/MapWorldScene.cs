@@ -117,7 +117,7 @@ namespace Example
 		{
 			MapTile tile = Part<MapTile>(name);
 			tile.resourcesPoints = resourcesPoints;
-			return Prefab(tile);
+			return UiKit.Prefab(tile);
 		}
 
 		private static ResourcesPoint BuildResourcesPoint()
@@ -128,7 +128,7 @@ namespace Example
 			point.resources = RESOURCES_PER_POINT;
 			point.puddleRenderer = Mesh("Puddle", point.transform);
 			point.miniMapPuddleRenderer = Mesh("MiniMapPuddle", point.transform);
-			return Prefab(point);
+			return UiKit.Prefab(point);
 		}
 
 		private static void BuildMap()
@@ -188,12 +188,12 @@ namespace Example
 				UnitsSet(Group(new[] { 0, 1, 2 }, new[] { 0.4f, 0.4f, 0.2f }), Group(new[] { 1, 2 }, new[] { 0.6f, 0.4f })),
 				UnitsSet(Group(new[] { 0, 1, 2, 3 }, new[] { 0.3f, 0.3f, 0.2f, 0.2f }), Group(new[] { 1, 2, 3 }, new[] { 0.4f, 0.3f, 0.3f }))
 			};
-			data.unitsSetsCurve = Linear();
-			data.unitsCountCurve = Linear();
-			data.waveCooldownCurve = Linear();
-			data.phaseCooldownCurve = Linear();
-			data.wavesCountCurve = Linear();
-			data.attackPointsCountCurve = Linear();
+			data.unitsSetsCurve = UiKit.Linear();
+			data.unitsCountCurve = UiKit.Linear();
+			data.waveCooldownCurve = UiKit.Linear();
+			data.phaseCooldownCurve = UiKit.Linear();
+			data.wavesCountCurve = UiKit.Linear();
+			data.attackPointsCountCurve = UiKit.Linear();
 			data.minUnitsCount = MIN_UNITS;
 			data.maxUnitsCount = MAX_UNITS;
 			data.minWaveCooldown = MIN_WAVE_COOLDOWN;
@@ -213,7 +213,7 @@ namespace Example
 			wave.gameObject.tag = ENEMY_TAG;
 			wave.miniMapRenderer = Mesh("MiniMapMark", wave.transform);
 			wave.units = new List<Unit>();
-			return Prefab(wave);
+			return UiKit.Prefab(wave);
 		}
 
 		private static Phase BuildPhase(Commander commander)
@@ -223,7 +223,7 @@ namespace Example
 			phase.wavePrefab = BuildWave();
 			phase.waves = new List<Wave>();
 			phase.attackDirections = new List<Vector3>();
-			return Prefab(phase);
+			return UiKit.Prefab(phase);
 		}
 
 		private static Commander BuildEnemies()
@@ -268,7 +268,7 @@ namespace Example
 			scenario.factionData = BuildFactionData(node);
 
 			player = Part<Player>("Player");
-			player.experienceCurve = Linear();
+			player.experienceCurve = UiKit.Linear();
 			player.maxExpPerBattle = MAX_EXP_PER_BATTLE;
 		}
 
@@ -298,7 +298,7 @@ namespace Example
 			dynamicCamera.kinetic = true;
 			dynamicCamera.dampingRange = new Interval(CAMERA_MIN_DAMPING, CAMERA_MAX_DAMPING);
 			dynamicCamera.minAcceleration = CAMERA_MIN_ACCELERATION;
-			dynamicCamera.gluingCurve = Linear();
+			dynamicCamera.gluingCurve = UiKit.Linear();
 			dynamicCamera.gluingRange = CAMERA_GLUING_RANGE;
 			dynamicCamera.sensitivityRange = new Interval(CAMERA_MIN_SENSITIVITY, CAMERA_MAX_SENSITIVITY);
 			dynamicCamera.zoomRange = new Interval(CAMERA_MIN_HEIGHT, CAMERA_MAX_HEIGHT);
@@ -337,10 +337,10 @@ namespace Example
 			playerController.buildingTool = BuildBuildingTool();
 			playerController.buildingGrid = buildingGrid;
 			playerController.targetSelectionPrefab = targetSelectionPrefab;
-			playerController.cancelButtonAsset = new ActionBar.ElementAssets("Cancel", Icon("Cancel"));
-			playerController.repairButtonAsset = new ActionBar.ElementAssets("Repair", Icon("Repair"));
-			playerController.destroyButtonAsset = new ActionBar.ElementAssets("Destroy", Icon("Destroy"));
-			playerController.upgradeButtonAsset = new ActionBar.ElementAssets("Upgrade", Icon("Upgrade"));
+			playerController.cancelButtonAsset = new ActionBar.ElementAssets("Cancel", UiKit.Texture("Cancel"));
+			playerController.repairButtonAsset = new ActionBar.ElementAssets("Repair", UiKit.Texture("Repair"));
+			playerController.destroyButtonAsset = new ActionBar.ElementAssets("Destroy", UiKit.Texture("Destroy"));
+			playerController.upgradeButtonAsset = new ActionBar.ElementAssets("Upgrade", UiKit.Texture("Upgrade"));
 			playerController.defaultPhaseColor = Color.blue;
 			playerController.battlePhaseColor = Color.red;
 			playerController.miniMapSize = MINI_MAP_SIZE;

@@ -20,7 +20,7 @@ namespace Example
 			platform.size = size;
 			SetDispeller(platform, fogRange, observer);
 			Mesh("Ground", platform.transform);
-			return Prefab(platform);
+			return UiKit.Prefab(platform);
 		}
 
 		// What follows the finger while a construction is dragged from the action bar.
@@ -31,7 +31,7 @@ namespace Example
 			sample.size = size;
 			sample.enableColor = Color.green;
 			sample.disableColor = Color.red;
-			return Prefab(sample);
+			return UiKit.Prefab(sample);
 		}
 
 		private static T NewStructure<T>(string name, string title, int price, float health, float bound, float interactiveRadius,
@@ -50,7 +50,7 @@ namespace Example
 			structure.price = price;
 			structure.repairPriceRate = REPAIR_PRICE_RATE;
 			structure.repairSpeedRate = REPAIR_SPEED_RATE;
-			structure.icon = Icon(title);
+			structure.icon = UiKit.Texture(title);
 			structure.platform = platform;
 			structure.interactiveRadius = interactiveRadius;
 			structure.destroyable = true;
@@ -75,13 +75,13 @@ namespace Example
 			Mesh("Body", model);
 			truck.movement = AddMovement(truck, TRUCK_SPEED, Movement.PitchEffect.Land, model);
 			truck.explosionEffect = explosionPrefab;
-			truck.audioSource = Sound("Engine", truck.transform, Clip("TruckEngine"), true);
+			truck.audioSource = Sound("Engine", truck.transform, UiKit.Clip("TruckEngine"));
 			truck.enginePitchRange = pitch;
 			truck.engineVolumeRange = volume;
 			truck.maxContainersCount = OIL_LOADING_PHASES;
 			truck.statusBarOffset = 1.5f;
 			trucks.Add(truck);
-			return Prefab(truck);
+			return UiKit.Prefab(truck);
 		}
 
 		private static T NewConstruction<T>(string name, Structure structure, Platform platform, StructureSample sample, float buildTime) where T : Construction
@@ -130,7 +130,7 @@ namespace Example
 			Flag flag = Part<Flag>("Flag", mainBase.transform, new Vector3(1.5f, 4f, 1.5f));
 			flag.meshRenderer = Mesh("Cloth", flag.transform);
 			flag.points = new Transform[] { Node("Point0", flag.transform).transform, Node("Point1", flag.transform, Vector3.right * 0.5f).transform };
-			return Prefab(mainBase);
+			return UiKit.Prefab(mainBase);
 		}
 
 		private static OilTower BuildOilTower()
@@ -143,7 +143,7 @@ namespace Example
 			tower.loadingPhases = OIL_LOADING_PHASES;
 			tower.truckPrefab = BuildTruck("OilTruck", new Interval(0.8f, 1.2f), new Interval(0.3f, 0.6f));
 			tower.truckRespawnCooldown = TRUCK_RESPAWN;
-			return Prefab(tower);
+			return UiKit.Prefab(tower);
 		}
 
 		private static ResourcesStorage BuildStorage(Platform platform)
@@ -152,7 +152,7 @@ namespace Example
 			storage.resourcesStorage = true;
 			storage.uploadingTime = UPLOADING_TIME;
 			storage.baseUploadingPhases = OIL_LOADING_PHASES;
-			return Prefab(storage);
+			return UiKit.Prefab(storage);
 		}
 
 		private static Warehouse BuildWarehouse(Platform platform)
@@ -164,7 +164,7 @@ namespace Example
 			warehouse.truckPrefab = BuildTruck("SupplyTruck", new Interval(0.8f, 1.2f), new Interval(0.3f, 0.6f));
 			warehouse.truckRespawnCooldown = TRUCK_RESPAWN;
 			warehouse.loadTime = WAREHOUSE_LOAD_TIME;
-			return Prefab(warehouse);
+			return UiKit.Prefab(warehouse);
 		}
 
 		private static T NewTurret<T>(string name, string title, int price, float health, float range, float damage, float cooldown, int ammo,
@@ -188,14 +188,14 @@ namespace Example
 		{
 			SimpleTurret turret = NewTurret<SimpleTurret>(name, title, price, health, CANNON_RANGE, damage, CANNON_COOLDOWN, CANNON_AMMO, platform, upgrade);
 			turret.weapon = AddCannon(turret.transform, turret.transform, Weapon.Type.Land, barrels, new Vector3(0f, 1f, 0f));
-			return Prefab(turret);
+			return UiKit.Prefab(turret);
 		}
 
 		private static SimpleTurret BuildRocketTurret(string name, string title, int price, float health, int rockets, Platform platform, Structure upgrade)
 		{
 			SimpleTurret turret = NewTurret<SimpleTurret>(name, title, price, health, ROCKET_RANGE, ROCKET_DAMAGE, ROCKET_COOLDOWN, ROCKET_AMMO, platform, upgrade);
 			turret.weapon = AddRocketLauncher(turret.transform, turret.transform, Weapon.Type.LowAir, rockets, new Vector3(0f, 1f, 0f));
-			return Prefab(turret);
+			return UiKit.Prefab(turret);
 		}
 
 		private static MultiTurret BuildMissileTurret(Platform platform)
@@ -205,7 +205,7 @@ namespace Example
 			turret.maxTargetsCount = MISSILE_TARGETS;
 			turret.maxAttackAngle = MISSILE_ATTACK_ANGLE;
 			turret.weapon = AddMultiRocketLauncher(turret.transform, turret.transform, Weapon.Type.HighAir, MISSILES, new Vector3(0f, 1f, 0f));
-			return Prefab(turret);
+			return UiKit.Prefab(turret);
 		}
 
 		#endregion
@@ -244,8 +244,8 @@ namespace Example
 			warehouseConstruction.visibleOnly = true;
 
 			constructions = new Construction[] {
-				Prefab(cannonConstruction), Prefab(rocketConstruction), Prefab(missileConstruction),
-				Prefab(towerConstruction), Prefab(storageConstruction), Prefab(warehouseConstruction)
+				UiKit.Prefab(cannonConstruction), UiKit.Prefab(rocketConstruction), UiKit.Prefab(missileConstruction),
+				UiKit.Prefab(towerConstruction), UiKit.Prefab(storageConstruction), UiKit.Prefab(warehouseConstruction)
 			};
 		}
 	}

@@ -23,11 +23,11 @@ namespace Example
 			shellPrefab.explosionRange = BLAST_RANGE;
 			shellPrefab.soundEffect = explosionSoundPrefab;
 			Mesh("Model", shellPrefab.transform);
-			Prefab(shellPrefab);
+			UiKit.Prefab(shellPrefab);
 
 			bulletPrefab = Part<Bullet>("Bullet");
 			bulletPrefab.speed = BULLET_SPEED;
-			Prefab(bulletPrefab);
+			UiKit.Prefab(bulletPrefab);
 
 			rocketPrefab = Part<Rocket>("Rocket");
 			rocketPrefab.speed = ROCKET_SPEED;
@@ -36,7 +36,7 @@ namespace Example
 			rocketPrefab.explosionRange = BLAST_RANGE;
 			rocketPrefab.soundEffect = explosionSoundPrefab;
 			Mesh("Model", rocketPrefab.transform);
-			Prefab(rocketPrefab);
+			UiKit.Prefab(rocketPrefab);
 
 			bombPrefab = Part<Bomb>("Bomb");
 			bombPrefab.gravity = Vector3.down * BOMB_FALL_SPEED;
@@ -44,7 +44,7 @@ namespace Example
 			bombPrefab.explosionRange = BOMB_BLAST_RANGE;
 			bombPrefab.soundEffect = explosionSoundPrefab;
 			Mesh("Model", bombPrefab.transform);
-			Prefab(bombPrefab);
+			UiKit.Prefab(bombPrefab);
 		}
 
 		#endregion
@@ -73,7 +73,7 @@ namespace Example
 				cannon.firePoints[i] = Node("FirePoint" + i, barrel, new Vector3(0f, 0f, 1f)).transform;
 			}
 			cannon.fireAnimation = animation;
-			cannon.audioSources = Sounds(cannon.transform, 2);
+			cannon.audioSources = UiKit.Sources(cannon.transform, 2);
 			cannon.audioClips = Clips("CannonShot1", "CannonShot2");
 			cannon.soundPitch = new Interval(0.9f, 1.1f);
 			return cannon;
@@ -90,8 +90,8 @@ namespace Example
 			launcher.mountPrefab = rocketPrefab;
 			launcher.launchDelay = 0.1f;
 			launcher.launchPoints = LaunchPoints(launcher.transform, rockets);
-			launcher.audioSources = Sounds(launcher.transform, 2);
-			launcher.audioClip = Clip("RocketLaunch");
+			launcher.audioSources = UiKit.Sources(launcher.transform, 2);
+			launcher.audioClip = UiKit.Clip("RocketLaunch");
 			launcher.soundPitch = new Interval(0.9f, 1.1f);
 			return launcher;
 		}
@@ -107,8 +107,8 @@ namespace Example
 			launcher.mountPrefab = rocketPrefab;
 			launcher.launchDelay = 0.15f;
 			launcher.launchPoints = LaunchPoints(launcher.transform, rockets);
-			launcher.audioSources = Sounds(launcher.transform, 2);
-			launcher.audioClip = Clip("MissileLaunch");
+			launcher.audioSources = UiKit.Sources(launcher.transform, 2);
+			launcher.audioClip = UiKit.Clip("MissileLaunch");
 			launcher.soundPitch = new Interval(0.9f, 1.1f);
 			return launcher;
 		}
@@ -202,10 +202,10 @@ namespace Example
 			tank.bonusChance = BARREL_CHANCE;
 			tank.bonusReward = BARREL_REWARD;
 			tank.barrelPrefab = barrelPrefab;
-			tank.audioSource = Sound("Engine", tank.transform, Clip("TankEngine"), true);
+			tank.audioSource = Sound("Engine", tank.transform, UiKit.Clip("TankEngine"));
 			tank.enginePitchRange = new Interval(0.5f, 1f);
 			tank.engineVolumeRange = new Interval(0.5f, 1f);
-			return Prefab(tank);
+			return UiKit.Prefab(tank);
 		}
 
 		private static Soldier BuildSoldier()
@@ -227,11 +227,11 @@ namespace Example
 			soldier.maxAttackRange = SOLDIER_MAX_ATTACK_RANGE;
 			soldier.minAttackRange = SOLDIER_MIN_ATTACK_RANGE;
 			soldier.shadow = Mesh("Shadow", soldier.transform).transform;
-			soldier.audioSources = Sounds(soldier.transform, 2);
-			soldier.attackClip = Clip("RifleShot");
+			soldier.audioSources = UiKit.Sources(soldier.transform, 2);
+			soldier.attackClip = UiKit.Clip("RifleShot");
 			soldier.deadClips = Clips("SoldierDeath1", "SoldierDeath2");
 			soldier.soundPitch = new Interval(0.9f, 1.1f);
-			return Prefab(soldier);
+			return UiKit.Prefab(soldier);
 		}
 
 		private static Helicopter BuildHelicopter()
@@ -256,7 +256,7 @@ namespace Example
 			helicopter.barrelPrefab = barrelPrefab;
 			helicopter.bonusChance = BARREL_CHANCE;
 			helicopter.bonusReward = BARREL_REWARD;
-			helicopter.audioSource = Sound("Engine", helicopter.transform, Clip("HelicopterEngine"), true);
+			helicopter.audioSource = Sound("Engine", helicopter.transform, UiKit.Clip("HelicopterEngine"));
 			helicopter.mainEngineRotateAngle = new Vector3(0f, 1080f, 0f);
 			helicopter.tailEngineRotateAngle = new Vector3(1080f, 0f, 0f);
 			helicopter.enginePitchRange = new Interval(0.8f, 0.9f);
@@ -264,7 +264,7 @@ namespace Example
 			helicopter.shadowTransform = Mesh("Shadow", helicopter.transform).transform;
 			helicopter.shadowDefaultScale = Vector3.one;
 			helicopter.shadowPitchScale = new Vector3(1f, 1f, 0.8f);
-			return Prefab(helicopter);
+			return UiKit.Prefab(helicopter);
 		}
 
 		// The falling wreck a bomber leaves.
@@ -286,7 +286,7 @@ namespace Example
 			wreck.groundHeight = 0f;
 			wreck.gravity = new Vector3(0f, -4f, 0f);
 			wreck.speed = BOMBER_SPEED * 0.75f;
-			return Prefab(wreck);
+			return UiKit.Prefab(wreck);
 		}
 
 		private static Bomber BuildBomber(ShotDownAirplane wreck)
@@ -317,7 +317,7 @@ namespace Example
 			bomber.bombingCooldown = BOMBING_COOLDOWN;
 			bomber.bombingLineDistance = new Interval(BOMBING_MIN_LINE, BOMBING_MAX_LINE);
 			bomber.damage = BOMBER_DAMAGE;
-			return Prefab(bomber);
+			return UiKit.Prefab(bomber);
 		}
 
 		// A soldier that comes down by parachute (nothing in the game drops one; the tests may).
@@ -328,17 +328,17 @@ namespace Example
 			chute.unitView = Mesh("Soldier", chute.viewTransform).gameObject;
 			chute.parachuteTransform = Mesh("Canopy", chute.viewTransform, new Vector3(0f, 2f, 0f)).transform;
 			chute.shadowTransform = Mesh("Shadow", chute.transform).transform;
-			chute.wavingCurve = Linear();
+			chute.wavingCurve = UiKit.Linear();
 			chute.wavingAngle = new Vector3(0f, 0f, 10f);
-			chute.appearScaleCurve = Linear();
-			chute.shadowAppearScaleCurve = Linear();
-			chute.shadowScaleCurve = Linear();
+			chute.appearScaleCurve = UiKit.Linear();
+			chute.shadowAppearScaleCurve = UiKit.Linear();
+			chute.shadowScaleCurve = UiKit.Linear();
 			chute.disappearScaleCurve = AnimationCurve.Linear(0f, 1f, 1f, 0f);
 			chute.shadowDisappearScaleCurve = AnimationCurve.Linear(0f, 1f, 1f, 0f);
 			chute.unitPrefab = soldier;
 			chute.appearTime = 0.25f;
 			chute.gravity = 3f;
-			return Prefab(chute);
+			return UiKit.Prefab(chute);
 		}
 
 		private static void BuildUnits()

@@ -171,14 +171,40 @@ public class ScreenTests
 		App.TapAction(1);   // Upgrade
 		Assert.Equal(new[] { "Sound: ActionClick", "Sound: ActionFocus", "Sound: ConstructionUpgarde", "Sound: SelectElement", "Sound: StartConstruction",
 			"Sound: SwitchElement" }, Host.printed.OrderBy(l => l, System.StringComparer.Ordinal));
+		App.TapWorld(construction.pivot);
+		App.TapAction(0);   // Cancel: it explodes
+		Assert.Contains("Sound: Explosion", Host.printed);
 
+		// The sounds that the game only switches on, fades or pitches start with their objects.
 		Assert.True(App.Until(() => App.Scenario.activePhase != null, 31f));
 		Assert.Contains("Snapshot: Battle", Host.printed);
+		Assert.Contains("Sound: TruckEngine", Host.printed);
+		Assert.Contains("Sound: SandStorm", Host.printed);
 		Host.printed.Clear();
 		App.Tap(App.Hud.pauseButton);
 		Assert.Equal(new[] { "Snapshot: Pause", "Sound: ButtonClick", "Sound: ScreenOpen" }, Host.printed.OrderBy(l => l, System.StringComparer.Ordinal));
 		App.Tap(App.Hud.pauseMenuScreen.resumeButton);
 		Assert.Equal("Snapshot: Battle", Host.printed.Last());
+
+		App.Build<Turret>("CannonTurret", new Vector3(-5f, 0f, 5f));
+		App.Enemy<Tank>(new Vector3(-5f, 0f, 17f));
+		App.Enemy<Helicopter>(new Vector3(-5f, 0f, 25f));
+		Assert.True(App.Until(() => Host.printed.Contains("Sound: Hit"), 3f));   // the shell's hit
+		Assert.Contains("Sound: TankEngine", Host.printed);
+		Assert.Contains("Sound: HelicopterEngine", Host.printed);
+
+		// Muted by the pause menu's toggle, nothing is heard, but the themes still change, until it is on again.
+		App.Tap(App.Hud.pauseButton);
+		App.Tap(App.Hud.pauseMenuScreen.soundButton);
+		Host.printed.Clear();
+		App.Tap(App.Hud.pauseMenuScreen.resumeButton);
+		Driver.Wait(2f);
+		Assert.DoesNotContain(Host.printed, l => l.StartsWith("Sound:"));
+		Assert.Contains("Snapshot: Battle", Host.printed);
+		App.Tap(App.Hud.pauseButton);
+		App.Tap(App.Hud.pauseMenuScreen.soundButton);
+		App.Tap(App.Hud.pauseMenuScreen.resumeButton);
+		Assert.Contains("Sound: ScreenClose", Host.printed);
 
 		Game.LoadMainMenu();
 		Driver.Wait(0.1f);
@@ -212,6 +238,20 @@ public class ScreenTests
 		Driver.Wait(1f);
 		AssertOver(truckBar, truck.pivot);
 		Assert.InRange(constructionBar.progressBars[0].progress - progress, 0.04f, 0.11f);   // 10 s, or 20 in a storm
+
+		// Under the health, the oil tower shows the oil left, the main base its level, a turret its ammo.
+		Assert.InRange(bars.OfType<UIStructureStatusBar>().Single(b => b.structure == tower).progressBars[1].progress, 0.5f, 0.99f);
+		UIStructureStatusBar baseBar = bars.OfType<UIStructureStatusBar>().Single(b => b.structure == App.Scenario.mainBase);
+		Assert.Equal(0f, baseBar.progressBars[1].progress);
+		App.Side.resources = 1000;
+		App.TapWorld(App.Scenario.mainBase.pivot);
+		App.TapAction(1);   // Upgrade
+		Assert.Equal(1f / 3f, baseBar.progressBars[1].progress, 3);
+		Turret turret = App.Build<Turret>("CannonTurret", new Vector3(5f, 0f, -5f));
+		Tank tank = App.Enemy<Tank>(new Vector3(5f, 0f, 7f));
+		Assert.True(App.Until(() => tank.injury > 0f, 3f));
+		Assert.Equal((float)turret.ammo / turret.maxAmmo, App.All<UIStructureStatusBar>().Single(b => b.structure == turret).progressBars[1].progress);
+		Assert.True(turret.ammo < turret.maxAmmo);
 	}
 
 	private static void AssertOver(UIStatusBar bar, Vector3 pivot)

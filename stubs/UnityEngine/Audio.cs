@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: audio keeps its state and prints a line when a clip starts
-// ("Sound: <clip>") or a mixer snapshot is taken ("Snapshot: <name>"); nothing is heard.
+// ("Sound: <clip>", not while the listener's volume is 0) or a mixer snapshot is taken ("Snapshot: <name>"); nothing is heard.
 namespace UnityEngine
 {
 	public class AudioClip : Object
@@ -15,13 +15,12 @@ namespace UnityEngine
 		public AudioClip clip { get; set; }
 		public float volume { get; set; } = 1f;
 		public float pitch { get; set; } = 1f;
-		public bool loop { get; set; }
 		public bool playOnAwake { get; set; } = true;
 
-		// Plays the clip from its start, on an enabled source of an active object.
+		// Plays the clip from its start, on an enabled source of an active object; heard unless the listener is muted.
 		public void Play()
 		{
-			if (clip == null || !isActiveAndEnabled) {
+			if (clip == null || !isActiveAndEnabled || AudioListener.volume == 0f) {
 				return;
 			}
 			UnityHost.Host.Print("Sound: " + clip.name);
