@@ -310,7 +310,6 @@ namespace Example
 			gameCamera.fieldOfView = CAMERA_FIELD_OF_VIEW;
 			gameCamera.orthographicSize = CAMERA_ORTHOGRAPHIC_SIZE;
 			gameCamera.nearClipPlane = 0.3f;
-			gameCamera.farClipPlane = 1000f;
 			gameCamera.transform.localRotation = Quaternion.Euler(CAMERA_PITCH, 0f, 0f);
 			float height = (CAMERA_MIN_HEIGHT + CAMERA_MAX_HEIGHT) / 2f;
 			gameCamera.transform.localPosition = new Vector3(0f, height, -Mathf.Tan(Mathf.Deg2Rad * (90f - CAMERA_PITCH)) * height);

@@ -152,7 +152,6 @@ namespace Example
 			NavMeshAgent agent = unit.gameObject.AddComponent<NavMeshAgent>();
 			agent.speed = speed;
 			agent.angularSpeed = 360f;
-			agent.acceleration = 20f;
 			agent.stoppingDistance = 0.25f;
 			Movement movement = unit.gameObject.AddComponent<Movement>();
 			movement.navMeshAgent = agent;

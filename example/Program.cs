@@ -11,7 +11,6 @@ namespace Example
 	{
 		public const int SCREEN_WIDTH = 1136;
 		public const int SCREEN_HEIGHT = 640;
-		public const float SCREEN_DPI = 326f;
 
 		public static int Main(string[] args)
 		{
@@ -41,7 +40,7 @@ namespace Example
 		// Sets the screen, registers the scenes and opens the main menu.
 		public static void Start()
 		{
-			Host.SetScreen(SCREEN_WIDTH, SCREEN_HEIGHT, SCREEN_DPI);
+			Host.SetScreen(SCREEN_WIDTH, SCREEN_HEIGHT);
 			Scenes.Register();
 			Host.LoadScene(Scenes.MAIN_MENU);
 			Host.Step();

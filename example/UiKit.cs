@@ -63,8 +63,6 @@ namespace Example
 			camera.orthographic = true;
 			camera.orthographicSize = Screen.height / 2f;
 			camera.nearClipPlane = 0.3f;
-			camera.farClipPlane = UI_CAMERA_DISTANCE * 2f;
-			camera.depth = 1f;
 			controller.uiCamera = camera;
 			// Fits the UI camera to the screen's height (within the sizes the layout allows).
 			PlatformUIConfigure configure = camera.gameObject.AddComponent<PlatformUIConfigure>();

@@ -155,7 +155,8 @@ public class BuildingTests
 	}
 
 	// Job 13: sandstorms rise on the tiles of the building area (which grows with the main base); a
-	// construction inside one takes twice as long.
+	// construction inside one takes twice as long. A construction shows its progress and hands its
+	// health rate to its structure.
 	[Fact]
 	public void SandstormsRiseInTheBuildingAreaAndDoubleConstructionTime()
 	{
@@ -172,9 +173,16 @@ public class BuildingTests
 		inStorm.Init();
 		Construction clear = prefab.Instantiate<Construction>(new Vector3(70f, 0f, 70f), Quaternion.identity);
 		clear.Init();
-		Driver.Wait(10.5f);
+		clear.Hit(new Damage(clear.health * 0.3f));
+		UIConstructionStatusBar clearBar = App.All<UIConstructionStatusBar>().Single(b => b.construction == clear);
+		Driver.Wait(5f);
+		Assert.Equal(0.5f, clearBar.progressBars[0].progress, 1);
+		Driver.Wait(5.5f);
 		Assert.False(clear.show);
 		Assert.True(inStorm.show);
+		Turret built = App.All<Turret>().Single();
+		App.Near(new Vector3(70f, 0f, 70f), built.position);
+		Assert.Equal(0.7f, built.heathRate, 3);
 		Driver.Wait(10f);
 		Assert.False(inStorm.show);
 		Assert.Equal(2, App.All<Turret>().Length);

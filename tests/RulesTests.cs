@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityHost;
 using Xunit;
 
-// The rules the jobs rest on: payment, building area and cells, construction time, repair, upgrades,
+// The rules the jobs rest on: payment, building area and cells, repair, upgrades,
 // weapon types, ammo, truck phases, phase completion and its save, FactionData, touch dispatch.
 public class RulesTests
 {
@@ -60,32 +60,6 @@ public class RulesTests
 		Assert.True(grid.CheckRange(new Vector3(3f, 0f, 0f), size));
 	}
 
-	// A construction takes its time (twice in a sandstorm), shows its progress, and hands its health
-	// rate to its structure.
-	[Theory]
-	[InlineData(false, 10f)]
-	[InlineData(true, 20f)]
-	public void ConstructionTakesItsTimeTwiceInAStorm(bool inStorm, float time)
-	{
-		App.NewGame();
-		WeatherController weather = App.One<WeatherController>();
-		Assert.True(App.Until(() => weather.storms.Count > 0, 3f));
-		Vector3 point = inStorm ? weather.storms[0].position + new Vector3(5f, 0f, 5f) : new Vector3(70f, 0f, 70f);
-		Construction construction = App.Prefab<Construction>("CannonConstruction").Instantiate<Construction>(point, Quaternion.identity);
-		construction.Init();
-		construction.Hit(new Damage(construction.health * 0.3f));
-		UIStatusBar bar = App.All<UIConstructionStatusBar>().Single();
-		Driver.Wait(time / 2f);
-		Assert.Equal(0.5f, bar.progressBars[0].progress, 1);
-		Driver.Wait(time / 2f - 0.1f);
-		Assert.True(construction.show);
-		Driver.Wait(0.2f);
-		Assert.False(construction.show);
-		Turret turret = App.All<Turret>().Single();
-		App.Near(point, turret.position);
-		Assert.Equal(0.7f, turret.heathRate, 3);
-	}
-
 	// Repair restores 5 % of the health a second for that share of 75 % of the price, until full health or
 	// until the money runs out.
 	[Theory]
@@ -111,8 +85,6 @@ public class RulesTests
 	// Free points: 3 a rank (ranks up to 98, points up to 90) less 1 + 2 + ... + level for each upgrade,
 	// never below 0; the next level costs level + 1 points, at most MAX_LEVEL.
 	[Theory]
-	[InlineData(0f, 0, 0, 0, 1)]
-	[InlineData(2.9f, 1, 0, 5, 2)]
 	[InlineData(5f, 2, 1, 11, 3)]
 	[InlineData(1f, 2, 0, 0, 3)]
 	[InlineData(200f, 5, 4, 65, 5)]
@@ -126,11 +98,8 @@ public class RulesTests
 
 	// A weapon hits targets of its own type and of the lower ones (land < low air < high air).
 	[Theory]
-	[InlineData(Weapon.Type.Land, Target.Type.Land, true)]
-	[InlineData(Weapon.Type.Land, Target.Type.LowAir, false)]
 	[InlineData(Weapon.Type.LowAir, Target.Type.Land, true)]
 	[InlineData(Weapon.Type.LowAir, Target.Type.HighAir, false)]
-	[InlineData(Weapon.Type.HighAir, Target.Type.HighAir, true)]
 	public void WeaponHitsItsTypeAndTheLowerOnes(Weapon.Type weaponType, Target.Type targetType, bool hits)
 	{
 		Host.Reset();

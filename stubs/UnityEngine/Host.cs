@@ -93,11 +93,10 @@ namespace UnityHost
 			}
 		}
 
-		public static void SetScreen(int width, int height, float dpi)
+		public static void SetScreen(int width, int height)
 		{
 			Screen.width = width;
 			Screen.height = height;
-			Screen.dpi = dpi;
 		}
 
 		// What Input.touchCount / GetTouch report from now on, until changed.

@@ -42,7 +42,6 @@ namespace UnityEngine
 	{
 		public float speed { get; set; } = 3.5f;
 		public float angularSpeed { get; set; } = 120f;
-		public float acceleration { get; set; } = 8f;
 		public float stoppingDistance { get; set; }
 		public int avoidancePriority { get; set; } = 50;
 

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: rendering parts keep their state (nothing is drawn):
-// renderers, materials with their properties, textures with their pixels, particle emission counted.
+// renderers, materials with their properties, textures with their pixels; particles are not simulated.
 using System;
 using System.Collections.Generic;
 
@@ -132,16 +132,13 @@ namespace UnityEngine
 		}
 	}
 
-	// Particles are counted, not simulated.
+	// Particles are not simulated.
 	public class ParticleSystem : Component
 	{
 		public Color startColor { get; set; } = Color.white;
 		public float startSize { get; set; } = 1f;
 		public float startLifetime { get; set; } = 5f;
 
-		// Particles emitted since the system was made (counted, not simulated).
-		[NonSerialized] private int m_Emitted;
-
-		public void Emit(Vector3 position, Vector3 velocity, float size, float lifetime, Color color) { m_Emitted++; }
+		public void Emit(Vector3 position, Vector3 velocity, float size, float lifetime, Color color) { }
 	}
 }

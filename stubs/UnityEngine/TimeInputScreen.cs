@@ -5,7 +5,7 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		internal static double m_Time, m_FixedTime, m_FixedAccumulator, m_UnscaledTime;
+		internal static double m_Time, m_FixedTime, m_FixedAccumulator;
 		internal static float m_DeltaTime;
 		internal static bool m_InFixedUpdate;
 
@@ -14,24 +14,20 @@ namespace UnityEngine
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float time { get { return (float)(m_InFixedUpdate ? m_FixedTime : m_Time); } }
 		public static float timeScale { get; set; } = 1f;
-		public static int frameCount { get; private set; }
 
 		internal static void Advance()
 		{
-			frameCount++;
-			m_UnscaledTime += UnityHost.Host.frameTime;
 			m_DeltaTime = UnityHost.Host.frameTime * timeScale;
 			m_Time += m_DeltaTime;
 		}
 
 		internal static void Reset()
 		{
-			m_Time = m_FixedTime = m_FixedAccumulator = m_UnscaledTime = 0;
+			m_Time = m_FixedTime = m_FixedAccumulator = 0;
 			m_DeltaTime = 0f;
 			m_InFixedUpdate = false;
 			fixedDeltaTime = 0.02f;
 			timeScale = 1f;
-			frameCount = 0;
 		}
 	}
 
@@ -115,6 +111,5 @@ namespace UnityEngine
 	{
 		public static int width { get; internal set; } = 1136;
 		public static int height { get; internal set; } = 640;
-		public static float dpi { get; internal set; } = 326f;
 	}
 }

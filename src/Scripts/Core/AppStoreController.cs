@@ -15,18 +15,18 @@ public static class AppStoreController
 	public static void OpenApp()
 	{
 		switch (store) {
-		case AppStore.AppleStore:
-			Application.OpenURL("https://itunes.apple.com/app/id" + APPLE_APP_ID);
-			break;
-		case AppStore.GooglePlay:
-			Application.OpenURL("https://play.google.com/store/apps/details?id=" + PACKAGE_NAME);
-			break;
-		case AppStore.AmazonStore:
-			Application.OpenURL("https://www.amazon.com/gp/mas/dl/android?p=" + PACKAGE_NAME);
-			break;
-		case AppStore.SamsungStore:
-			Application.OpenURL("https://galaxystore.samsung.com/detail/" + PACKAGE_NAME);
-			break;
+			case AppStore.AppleStore:
+				Application.OpenURL("https://itunes.apple.com/app/id" + APPLE_APP_ID);
+				break;
+			case AppStore.GooglePlay:
+				Application.OpenURL("https://play.google.com/store/apps/details?id=" + PACKAGE_NAME);
+				break;
+			case AppStore.AmazonStore:
+				Application.OpenURL("https://www.amazon.com/gp/mas/dl/android?p=" + PACKAGE_NAME);
+				break;
+			case AppStore.SamsungStore:
+				Application.OpenURL("https://galaxystore.samsung.com/detail/" + PACKAGE_NAME);
+				break;
 		}
 	}
 
@@ -34,18 +34,18 @@ public static class AppStoreController
 	public static void OpenMoreGames()
 	{
 		switch (store) {
-		case AppStore.AppleStore:
-			Application.OpenURL("https://itunes.apple.com/developer/id" + APPLE_PUBLISHER_ID);
-			break;
-		case AppStore.GooglePlay:
-			Application.OpenURL("https://play.google.com/store/apps/developer?id=" + PUBLISHER_NAME);
-			break;
-		case AppStore.AmazonStore:
-			Application.OpenURL("https://www.amazon.com/gp/mas/dl/android?showAll=1&p=" + PACKAGE_NAME);
-			break;
-		case AppStore.SamsungStore:
-			Application.OpenURL("https://galaxystore.samsung.com/sellerDetail/" + PUBLISHER_NAME);
-			break;
+			case AppStore.AppleStore:
+				Application.OpenURL("https://itunes.apple.com/developer/id" + APPLE_PUBLISHER_ID);
+				break;
+			case AppStore.GooglePlay:
+				Application.OpenURL("https://play.google.com/store/apps/developer?id=" + PUBLISHER_NAME);
+				break;
+			case AppStore.AmazonStore:
+				Application.OpenURL("https://www.amazon.com/gp/mas/dl/android?showAll=1&p=" + PACKAGE_NAME);
+				break;
+			case AppStore.SamsungStore:
+				Application.OpenURL("https://galaxystore.samsung.com/sellerDetail/" + PUBLISHER_NAME);
+				break;
 		}
 	}
 }

@@ -6,10 +6,6 @@ public class Interval
 	public float min;
 	public float max;
 
-	public Interval()
-	{
-	}
-
 	public Interval(float min, float max)
 	{
 		this.min = min;

@@ -4,43 +4,43 @@ using UnityEngine;
 // and shows the enemies in that range when it is an observer.
 public class DefaultFogDispeller : AObject, FogDispeller
 {
-    public float range;
-    public bool active = true;
-    public bool observer = true;
+	public float range;
+	public bool active = true;
+	public bool observer = true;
 
-    private FogOfWar fogOfWarReference;
+	private FogOfWar fogOfWarReference;
 
-    protected FogOfWar fogOfWar
-    {
-        get
-        {
-            if (fogOfWarReference == null)
-            {
-                fogOfWarReference = FogOfWar.Find();
-            }
-            return fogOfWarReference;
-        }
-    }
+	protected FogOfWar fogOfWar
+	{
+		get
+		{
+			if (fogOfWarReference == null)
+			{
+				fogOfWarReference = FogOfWar.Find();
+			}
+			return fogOfWarReference;
+		}
+	}
 
-    #region FogDispeller
-    public bool IsActive()
-    {
-        return active;
-    }
+	#region FogDispeller
+	public bool IsActive()
+	{
+		return active;
+	}
 
-    public bool IsObserver()
-    {
-        return observer;
-    }
+	public bool IsObserver()
+	{
+		return observer;
+	}
 
-    public Vector3 GetPosition()
-    {
-        return position;
-    }
+	public Vector3 GetPosition()
+	{
+		return position;
+	}
 
-    public float GetRange()
-    {
-        return range;
-    }
-    #endregion
+	public float GetRange()
+	{
+		return range;
+	}
+	#endregion
 }
