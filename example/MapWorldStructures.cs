@@ -61,7 +61,7 @@ namespace Example
 			return structure;
 		}
 
-		private static Truck BuildTruck(string name, Interval pitch, Interval volume)
+		private static Truck BuildTruck(string name)
 		{
 			Truck truck = Part<Truck>(name);
 			truck.gameObject.tag = PLAYER_TAG;
@@ -76,8 +76,8 @@ namespace Example
 			truck.movement = AddMovement(truck, TRUCK_SPEED, Movement.PitchEffect.Land, model);
 			truck.explosionEffect = explosionPrefab;
 			truck.audioSource = Sound("Engine", truck.transform, UiKit.Clip("TruckEngine"));
-			truck.enginePitchRange = pitch;
-			truck.engineVolumeRange = volume;
+			truck.enginePitchRange = new Interval(0.8f, 1.2f);
+			truck.engineVolumeRange = new Interval(0.3f, 0.6f);
 			truck.maxContainersCount = OIL_LOADING_PHASES;
 			truck.statusBarOffset = 1.5f;
 			trucks.Add(truck);
@@ -141,7 +141,7 @@ namespace Example
 			tower.baseIncome = OIL_INCOME;
 			tower.loadingTime = OIL_LOADING_TIME;
 			tower.loadingPhases = OIL_LOADING_PHASES;
-			tower.truckPrefab = BuildTruck("OilTruck", new Interval(0.8f, 1.2f), new Interval(0.3f, 0.6f));
+			tower.truckPrefab = BuildTruck("OilTruck");
 			tower.truckRespawnCooldown = TRUCK_RESPAWN;
 			return UiKit.Prefab(tower);
 		}
@@ -161,7 +161,7 @@ namespace Example
 			warehouse.resourcesStorage = true;
 			warehouse.uploadingTime = UPLOADING_TIME;
 			warehouse.baseUploadingPhases = OIL_LOADING_PHASES;
-			warehouse.truckPrefab = BuildTruck("SupplyTruck", new Interval(0.8f, 1.2f), new Interval(0.3f, 0.6f));
+			warehouse.truckPrefab = BuildTruck("SupplyTruck");
 			warehouse.truckRespawnCooldown = TRUCK_RESPAWN;
 			warehouse.loadTime = WAREHOUSE_LOAD_TIME;
 			return UiKit.Prefab(warehouse);
