@@ -180,7 +180,7 @@ namespace Example
 		private const float AGRO_DISTANCE = 15f;
 		private const float MAX_ATTACK_RANGE = 10f;
 		private const float MIN_ATTACK_RANGE = 8f;
-		// A killed tank or helicopter drops a barrel when Random.value > BARREL_CHANCE.
+		// A killed tank or helicopter drops a barrel when Random.value < BARREL_CHANCE.
 		private const float BARREL_CHANCE = 0.6f;
 		private const int BARREL_REWARD = 5;
 		private const float BARREL_SPEED = 4f;

@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using Example;
 using UnityEngine;
 using UnityHost;
@@ -63,6 +65,21 @@ public class CombatTests
 		App.Scenario.activePhase.SpawnWave(Vector3.right);
 		Assert.NotEmpty(App.Enemies);
 		Assert.All(App.Enemies, u => Assert.Equal(-200f, Mathf.Min(u.position.x, u.position.z), 1));
+	}
+
+	// Job 10: where the spawn area has no navmesh (the structures it lies behind are off it), the search for
+	// the wave's spawn points ends with the points it found.
+	[Fact]
+	public void SpawnPointsSearchEndsWhereTheAreaHasNoNavmesh()
+	{
+		App.NewGame(App.TutorialDone);
+		foreach (Structure structure in App.All<Structure>()) {
+			structure.position += Vector3.up * 10f;
+		}
+		SpawnLocation spawnLocation = App.One<SpawnLocation>();
+		Task<List<Vector3>> search = Task.Run(() => spawnLocation.GetSpawnPoints(Vector3.forward, 4, 2));
+		Assert.True(search.Wait(5000), "The search goes on.");
+		Assert.Empty(search.Result);
 	}
 
 	// Job 11: a turret takes a visible enemy in range (of the highest attack priority), turns to it, fires,

@@ -32,6 +32,55 @@ public class EconomyTests
 		Assert.Equal("$350", App.Hud.playerInfoBar.resourcesLabel.text);
 	}
 
+	// Job 5: a storage drops a queued truck that is destroyed, and when it is destroyed itself it sends
+	// the trucks still queued on to another storage.
+	[Fact]
+	public void StorageDropsDestroyedTrucksAndSendsItsQueueOnWhenDestroyed()
+	{
+		App.NewGame();
+		OilTower tower = App.One<OilTower>();
+		ResourcesStorage storage = App.Build<ResourcesStorage>("Storage", tower.position * 0.6f);
+		Truck first = Loaded(tower, storage), lost = Loaded(tower, storage);
+		lost.Explose();
+		Assert.True(App.Until(() => tower.state == OilTower.State.Return, 30f));
+		Assert.Equal(400, App.Side.resources);   // first's 50 and the tower's truck's (lost's, recycled)
+
+		Assert.True(App.Until(() => tower.state == OilTower.State.Follow, 20f));
+		Truck blocker = Loaded(tower, storage);
+		Assert.True(App.Until(() => tower.state == OilTower.State.Uploading, 10f));
+		Assert.Equal(blocker, storage.uploadingTruck);
+		storage.Hit(new Damage(storage.health));
+		Assert.True(App.Until(() => MainBase.Find().uploadingTruck == tower.truck, 30f));
+	}
+
+	// A truck of the tower's kind with five containers of 10, queued at the storage.
+	private static Truck Loaded(OilTower tower, ResourcesStorage storage)
+	{
+		Truck truck = tower.truckPrefab.Instantiate<Truck>(storage.position, Quaternion.identity);
+		truck.Init();
+		truck.containerCapacity = 10;
+		for (int i = 0; i < 5; i++) {
+			truck.Load(10);
+		}
+		storage.Upload(truck);
+		return truck;
+	}
+
+	// Job 5: when the main base, the last storage, falls while the truck loads, the truck stops loading
+	// when it is full and waits; the point gives no more.
+	[Fact]
+	public void TruckWaitsFullWhenTheLastStorageFalls()
+	{
+		App.NewGame();
+		OilTower tower = App.One<OilTower>();
+		Assert.True(App.Until(() => tower.truck != null && tower.truck.containersCount == 4, 6f));
+		MainBase.Find().Hit(new Damage(MainBase.Find().health));
+		Driver.Wait(1.5f);
+		Assert.Equal(OilTower.State.Loading, tower.state);
+		Assert.Equal(50, tower.truck.resources);
+		Assert.Equal(450, tower.resourcesPoint.resources);
+	}
+
 	// Job 8: a killed enemy drops a barrel; tapped, even near a structure, it gives its oil.
 	[Fact]
 	public void BarrelOfAKilledEnemyIsTappedForIncome()
@@ -39,7 +88,7 @@ public class EconomyTests
 		App.NewGame();
 		App.StopOil();
 		Tank tank = App.Enemy<Tank>(new Vector3(8f, 0f, -8f));
-		tank.bonusChance = -1f;
+		tank.bonusChance = 1f;   // Random.value < 1: always
 		Host.Step();
 		tank.Hit(new Damage(tank.health));
 		Assert.False(tank.show);
@@ -54,6 +103,12 @@ public class EconomyTests
 		Assert.Equal(305, App.Side.resources);
 		Assert.Null(App.One<Barrel>());
 		Assert.Contains("Sound: PickUpResources", Host.printed);
+
+		Helicopter helicopter = App.Enemy<Helicopter>(new Vector3(8f, 0f, -8f));
+		helicopter.bonusChance = 1f;
+		Host.Step();
+		helicopter.Hit(new Damage(helicopter.health));
+		Assert.NotNull(App.One<Barrel>());
 	}
 
 	// Job 12: the warehouse's truck takes ammo to the neediest turret in range first, then to the next.
@@ -62,7 +117,12 @@ public class EconomyTests
 	{
 		App.NewGame();
 		App.StopOil();
-		App.Build<Warehouse>("Warehouse", new Vector3(-6f, 0f, -6f));
+		Warehouse warehouse = App.Build<Warehouse>("Warehouse", new Vector3(-6f, 0f, -6f));
+		// No spot for its truck on the navmesh at first (lifted off it): it tries again later.
+		warehouse.position += Vector3.up * 10f;
+		Driver.Wait(1f);
+		Assert.Null(warehouse.truck);
+		warehouse.position -= Vector3.up * 10f;
 		Turret needy = App.Build<Turret>("CannonTurret", new Vector3(6f, 0f, -6f));
 		Turret other = App.Build<Turret>("RocketTurret", new Vector3(-6f, 0f, 6f));
 		needy.ammo = 5;

@@ -236,7 +236,7 @@ public class Tank : Unit, EnemiesObserver {
 
 	public override void Explose()
 	{
-		if (bonusReward > 0 && bonusChance < Random.value)
+		if (bonusReward > 0 && Random.value < bonusChance)
 		{
 			var direction = Random.insideUnitCircle.normalized;
 			var offset = new Vector3(direction.x, 0, direction.y) * bound;

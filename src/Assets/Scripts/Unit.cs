@@ -60,7 +60,7 @@ public class Unit : Target {
 				if (result == null || target.priority >= result.priority)
 				{
 					var sqrDist = (point - target.position).sqrMagnitude;
-					if (sqrDist < sqrMagnitude)
+					if (sqrDist < (result != null && target.priority > result.priority ? range * range : sqrMagnitude))
 					{
 						sqrMagnitude = sqrDist;
 						result = target;

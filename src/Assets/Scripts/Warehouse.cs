@@ -50,6 +50,7 @@ public class Warehouse : ResourcesStorage {
 				timer -= deltaTime;
 				if(timer <= 0f)
 				{
+					timer = CHECK_DELAY;
 					SpawnTruck();
 				}
 			}

@@ -141,6 +141,13 @@ public class WeatherController : AObject
 	private void OnStormFinished(SandStorm strom)
 	{
 		strom.onFinished -= OnStormFinished;
+		for (int i = 0; i < activeTiles.Count; i++)
+		{
+			if (activeTiles[i].Contains(strom.position))
+			{
+				stormsMap[i]--;
+			}
+		}
 		strom.Remove();
 		storms.Remove(strom);
 	}

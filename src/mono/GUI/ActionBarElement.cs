@@ -105,7 +105,7 @@ public class ActionBarElement : UIInteractiveElement
 	{
 		if (disable != value) {
 			disable = value;
-			background.SetState (disable ? DISABLE_STAGE : DEFAULT_STAGE);
+			background.SetState (disable ? DISABLE_STAGE : (selected ? SELECTED_STAGE : DEFAULT_STAGE));
 			iconView.alpha = disable ? DISABLE_ALPHA : DEFAULT_ALPHA;
 			headerLabel.alpha = disable ? DISABLE_ALPHA : DEFAULT_ALPHA;
 			priceLabel.color = disable ? disableColor : defaultColor;

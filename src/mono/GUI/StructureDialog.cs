@@ -72,6 +72,8 @@ public class StructureDialog : UILayer {
 	public void Show (Structure structure)
 	{
 	
+		Hide ();
+
 		this.structure = structure;
 	
 		structure.onDestroyed		+= OnStructureDestroyed;

@@ -376,6 +376,7 @@ public class InteractiveElementController : UIElement, UIEventListener {
     public void Release() {
       screenPoint = Vector2.zero;
       type        = Type.Move;
+      element     = null;
     }
   }
 }

@@ -222,7 +222,7 @@ public class Commander : AObject
 			Vector3 spawnDirection = spawnBestDirection;
 
 			Quaternion spawnDeltaRotation = Quaternion.Euler(Vector3.up * DIRECTION_ANGLE);
-			int spawnIterations = Mathf.RoundToInt(360f / DIRECTION_ANGLE) - 1;
+			int spawnIterations = Mathf.RoundToInt(360f / DIRECTION_ANGLE);
 			float spawnPower = float.PositiveInfinity;
 
 			for (int i = 0; i < spawnIterations; i++)

@@ -92,7 +92,7 @@ public class SpawnLocation : AObject
 		int d = 0;
 		int h = 0;
 
-		while (points.Count < count)
+		while (points.Count < count && h < count)
 		{
 			Vector3 offset = Vector3.zero;
 			offset +=

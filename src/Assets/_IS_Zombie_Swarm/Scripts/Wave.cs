@@ -73,7 +73,7 @@ public class Wave : AObject, MiniMapAlertObserver
 
 	public void Init(List<Unit> prefabs, List<Vector3> points, Vector3 direction, float progress)
 	{
-		Quaternion rotation = Quaternion.LookRotation(direction, Vector3.zero);
+		Quaternion rotation = Quaternion.LookRotation(direction, Vector3.up);
 		for (int i = 0; i < prefabs.Count && i < points.Count; i++)
 		{
 			Unit unit = prefabs[i].Instantiate<Unit>(points[i], rotation);

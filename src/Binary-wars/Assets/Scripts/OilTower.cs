@@ -64,16 +64,19 @@ public class OilTower : Structure
             {
                 if (timer <= 0)
                 {
-                    loadingPhase++;
-                    if (resourcesPoint.resources > 0)
+                    if (loadingPhase < loadingPhases)
                     {
-                        int value = resourcesPoint.Extract(income);
-                        statusBar.SetStatus(RESOURCES_BAR, resourcesRate);
-                        truck.Load(value);
-                    }
-                    else
-                    {
-                        truck.Load(baseIncome);
+                        loadingPhase++;
+                        if (resourcesPoint.resources > 0)
+                        {
+                            int value = resourcesPoint.Extract(income);
+                            statusBar.SetStatus(RESOURCES_BAR, resourcesRate);
+                            truck.Load(value);
+                        }
+                        else
+                        {
+                            truck.Load(baseIncome);
+                        }
                     }
                     if (resourcesPoint.resources > 0)
                     {

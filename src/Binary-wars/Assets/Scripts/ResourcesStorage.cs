@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Linq;
 
 public class ResourcesStorage : Structure
 {
@@ -26,6 +27,7 @@ public class ResourcesStorage : Structure
 
     public virtual void Upload(Truck truck)
     {
+        truck.onDestroyed += OnTruckDestroyed;
         uploadQueue.Enqueue(truck);
     }
 
@@ -45,7 +47,6 @@ public class ResourcesStorage : Structure
             if (uploadQueue.Count > 0)
             {
                 uploadingTruck = uploadQueue.Dequeue();
-                uploadingTruck.onDestroyed += OnTruckDestroyed;
                 uploadingTimer = uploadingTime;
                 uploadingPhase = 0;
                 uploadingPhases = uploadingTruck.containersCount;
@@ -74,11 +75,15 @@ public class ResourcesStorage : Structure
 
     private void OnTruckDestroyed(Target truck)
     {
-        // if destroyed truck is uploaded then reset process
+        // if destroyed truck is uploaded then reset process, if it is queued then drop it
+        truck.onDestroyed -= OnTruckDestroyed;
         if (uploadingTruck == truck)
         {
-            uploadingTruck.onDestroyed -= OnTruckDestroyed;
             uploadingTruck = null;
+        }
+        else
+        {
+            uploadQueue = new Queue<Truck>(uploadQueue.Where(queued => queued != truck));
         }
     }
 
@@ -89,6 +94,12 @@ public class ResourcesStorage : Structure
             uploadingTruck.InterruptUpload();
             uploadingTruck.onDestroyed -= OnTruckDestroyed;
             uploadingTruck = null;
+        }
+        while (uploadQueue.Count > 0)
+        {
+            Truck truck = uploadQueue.Dequeue();
+            truck.onDestroyed -= OnTruckDestroyed;
+            truck.InterruptUpload();
         }
 
         base.Destroy();

@@ -46,7 +46,7 @@ public class SoundTester : MonoBehaviour
 
     private AudioClip GetRandomClip()
     {
-        audioClipIndex = (audioClipIndex + UnityEngine.Random.Range(1, audioClips.Length - 1)) % audioClips.Length;
+        audioClipIndex = (audioClipIndex + UnityEngine.Random.Range(1, audioClips.Length)) % audioClips.Length;
         return audioClips[audioClipIndex];
     }
 }

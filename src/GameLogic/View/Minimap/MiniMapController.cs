@@ -58,6 +58,7 @@ public class MiniMapController : MonoBehaviour
         int y = (int)Mathf.Clamp(textureCoordinates.y - (float)blockSize / 2, 0, fogTextureSize - 1);
         int w = blockSize + Mathf.Min((int)textureCoordinates.x - blockSize / 2, 0) - Mathf.Max((int)textureCoordinates.x + blockSize / 2 - fogTextureSize, 0);
         int h = blockSize + Mathf.Min((int)textureCoordinates.y - blockSize / 2, 0) - Mathf.Max((int)textureCoordinates.y + blockSize / 2 - fogTextureSize, 0);
+        if (w <= 0 || h <= 0) return;
         Color[] pixels = new Color[w * h];
         float fadePixelsLength = TextureSizeToWorld(fogFadePixels);
         for (int j = 0; j < h; j++)

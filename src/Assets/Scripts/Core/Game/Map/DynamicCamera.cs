@@ -135,7 +135,7 @@ public class DynamicCamera : AObject {
     }
 
     public Vector3 CheckPosition(Vector3 point) {
-        return cameraBorder.CheckPosition(point);
+        return cameraBorder != null ? cameraBorder.CheckPosition(point) : point;
     }
 
     public bool CheckVisibility(Vector3 point) {

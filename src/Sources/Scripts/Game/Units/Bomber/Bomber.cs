@@ -17,6 +17,7 @@ public class Bomber : Airplane
 
     protected override void OnInit()
     {
+        isBombingArea = false;
         SetHeight(airRouteManager.GetRouteHeight());
 
         Vector3 attackPoint = commander.GetAttackPoint(this);

@@ -266,7 +266,7 @@ public class Helicopter : Unit, EnemiesObserver
 
     public override void Explose()
     {
-        if (bonusReward > 0 && bonusChance < Random.value)
+        if (bonusReward > 0 && Random.value < bonusChance)
         {
             Vector2 direction = Random.insideUnitCircle.normalized;
             Vector3 delta = new Vector3(direction.x, 0f, direction.y) * bound;
