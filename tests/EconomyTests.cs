@@ -66,6 +66,19 @@ public class EconomyTests
 		return truck;
 	}
 
+	// Job 5: a tower whose truck finds no spot on the navmesh (lifted off it) tries again.
+	[Fact]
+	public void TowerTriesAgainWhenItsTruckFindsNoSpot()
+	{
+		App.NewGame();
+		OilTower tower = App.One<OilTower>();
+		tower.position += Vector3.up * 10f;
+		Driver.Wait(1f);
+		Assert.Null(tower.truck);
+		tower.position -= Vector3.up * 10f;
+		Assert.True(App.Until(() => tower.truck != null, 1f));
+	}
+
 	// Job 5: when the main base, the last storage, falls while the truck loads, the truck stops loading
 	// when it is full and waits; the point gives no more.
 	[Fact]

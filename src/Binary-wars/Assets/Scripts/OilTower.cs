@@ -56,6 +56,7 @@ public class OilTower : Structure
                     timer -= deltaTime;
                     if (timer <= 0)
                     {
+                        timer = TRUCK_SPAWN_DELAY;
                         SpawnTruck();
                     }
                 }
