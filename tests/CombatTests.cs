@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading.Tasks;
+using System.Threading;
 using Example;
 using UnityEngine;
 using UnityHost;
@@ -77,9 +77,11 @@ public class CombatTests
 			structure.position += Vector3.up * 10f;
 		}
 		SpawnLocation spawnLocation = App.One<SpawnLocation>();
-		Task<List<Vector3>> search = Task.Run(() => spawnLocation.GetSpawnPoints(Vector3.forward, 4, 2));
-		Assert.True(search.Wait(5000), "The search goes on.");
-		Assert.Empty(search.Result);
+		List<Vector3> points = null;
+		Thread search = new Thread(() => points = spawnLocation.GetSpawnPoints(Vector3.forward, 4, 2)) { IsBackground = true };
+		search.Start();
+		Assert.True(search.Join(5000), "The search goes on.");
+		Assert.Empty(points);
 	}
 
 	// Job 11: a turret takes a visible enemy in range (of the highest attack priority), turns to it, fires,
