@@ -11,6 +11,7 @@ namespace UnityEngine
 
 		// Scaled by timeScale; inside FixedUpdate it is the fixed step.
 		public static float deltaTime { get { return m_InFixedUpdate ? fixedDeltaTime : m_DeltaTime; } }
+		public static float unscaledDeltaTime { get { return UnityHost.Host.frameTime; } }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float time { get { return (float)(m_InFixedUpdate ? m_FixedTime : m_Time); } }
 		public static float timeScale { get; set; } = 1f;

@@ -21,6 +21,11 @@ public class UITruckStatusBar : UIStatusBar {
 	public void SetTruck (Truck truck, float offset = 0f)
 	{
 	
+		if (this.truck != null) {
+
+			this.truck.movement.onPositionUpdated -= OnPositionUpdated;
+		}
+
 		this.truck = truck;
 		
 		this.truck.movement.onPositionUpdated += OnPositionUpdated;

@@ -5,13 +5,12 @@ public class UIIndicatorAnimation : MonoBehaviour
 	public UIIndicator indicator;
 	public float animationDelay = 0.25f;
 	public int stateCount = 4;
-	private float deltaTime = 0.033333335f;
 	private float timer;
 	private int state;
 
 	private void Update()
 	{
-		if (indicator.show && (timer += deltaTime) > animationDelay) {
+		if (indicator.show && (timer += Time.unscaledDeltaTime) > animationDelay) {
 			timer = 0f;
 			indicator.SetState(state++ % stateCount);
 		}

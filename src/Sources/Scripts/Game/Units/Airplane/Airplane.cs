@@ -118,10 +118,10 @@ public class Airplane : Unit
                 Vector3 targetDirection = destination - position;
                 Vector3 nextForward = Vector3.Slerp(forward, targetDirection, smoothRotation * deltaTime);
 
-                float angle = Vector3.Angle(forward, nextForward) / (PITCH_ROTATE_ANGLE * deltaTime);
+                float angle = Vector3.Angle(forward, nextForward) * Mathf.Sign(Vector3.Cross(nextForward, forward).y) / (PITCH_ROTATE_ANGLE * deltaTime);
                 pitch = Mathf.SmoothDamp(pitch, angle, ref pitchVelocity, pitchSmooth);
                 
-                viewTransform.localRotation = Quaternion.Slerp(Quaternion.identity, Quaternion.Euler(Vector3.forward * maxPitchAngle), pitch);
+                viewTransform.localRotation = Quaternion.Slerp(Quaternion.identity, Quaternion.Euler(Vector3.forward * maxPitchAngle * Mathf.Sign(pitch)), Mathf.Abs(pitch));
 
                 rotation = Quaternion.LookRotation(nextForward, Vector3.up);
             }
